@@ -1,0 +1,15 @@
+using Xamarin.Forms;
+
+namespace Dortevel.Effects
+{
+	/// <summary>
+	/// The name must match the group and id each platform exports.
+	/// </summary>
+	public class CapitalizeEntryEffect : RoutingEffect
+	{
+		public CapitalizeEntryEffect()
+			: base("Dortevel.CapitalizeEntryEffect")
+		{
+		}
+	}
+}

@@ -1,0 +1,17 @@
+using Dortevel.Helpers;
+using Dortevel.Interfaces;
+using Xamarin.Forms;
+
+namespace Dortevel.Droid.Services
+{
+    /// <summary>
+    /// Badges are not drawn on Android. SetBadge ignores all its arguments.
+    /// </summary>
+    public class ToolbarItemBadgeService : IToolbarItemBadgeService
+    {
+        public void SetBadge(Page page, ToolbarItem item, string value, Color backgroundColor, Color textColor)
+        {
+
+        }
+    }
+}

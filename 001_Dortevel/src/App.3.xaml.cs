@@ -20,7 +20,6 @@ using Device = Xamarin.Forms.Device;
 
 namespace Dortevel
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class App : Application
     {
         public static bool LoadingVerison = false;

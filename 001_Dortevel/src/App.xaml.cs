@@ -5,7 +5,6 @@ namespace Dortevel
     using Dortevel.Interfaces;
     using Dortevel.Model;
     using Dortevel.Model.Api;
-    using Dortevel.Model.Payment;
     using Dortevel.Resx;
     using Dortevel.Services;
     using Dortevel.Views;

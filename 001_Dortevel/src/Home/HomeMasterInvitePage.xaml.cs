@@ -1,11 +1,5 @@
-using Dortevel.Functions;
-using Dortevel.Models.Api.Api;
-using Dortevel.Models.Api.Responses;
-using Dortevel.Views.Cards;
-using Dortevel.Views.Discounts;
 using Dortevel.Views.Navigation;
 using Dortevel.Views.Offerts;
-using Dortevel.Views.Pages;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Device = Xamarin.Forms.Device;

@@ -1,5 +1,6 @@
 using Dortevel.Helpers;
 using Dortevel.Model;
+using Dortevel.Model.Api;
 using Microsoft.AppCenter.Crashes;
 using Newtonsoft.Json;
 using System;

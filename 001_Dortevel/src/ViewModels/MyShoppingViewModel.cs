@@ -5,7 +5,6 @@ using System.Threading.Tasks;
 using Dortevel.Helpers;
 using Dortevel.Model;
 using Dortevel.Resx;
-using Dortevel.Schedulers;
 using Dortevel.Services.Api;
 using Dortevel.ViewModels.Base;
 using LanbeLia.Models;

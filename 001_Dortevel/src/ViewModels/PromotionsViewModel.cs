@@ -24,7 +24,7 @@ namespace Dortevel.ViewModels
     {
         #region private  
 
-        private Promotion _promotion;
+        private Model.Promotion _promotion;
         private ICommand _onShowDetailsCommand;
         private ICommand _onScrollLeftCommand;
         private ICommand _onScrollRightCommand;
@@ -35,7 +35,7 @@ namespace Dortevel.ViewModels
         private double _imageW = 355;
         private bool _showDetails = true;
         private bool _loadingData;
-        private ObservableCollection<Promotion> _promotions = new ObservableCollection<Promotion>();
+        private ObservableCollection<Model.Promotion> _promotions = new ObservableCollection<Model.Promotion>();
         private ColumnDefinitionCollection _itemNumber = new ColumnDefinitionCollection();
         private const string ReloadData = "reloadpromosdata";
         #endregion
@@ -98,7 +98,7 @@ namespace Dortevel.ViewModels
         public bool IsGuest =>
            AppMobileSettings.IsGuestUser;
 
-        public ObservableCollection<Promotion> Promotions
+        public ObservableCollection<Model.Promotion> Promotions
         {
             get => _promotions;
             set
@@ -252,7 +252,7 @@ namespace Dortevel.ViewModels
                             // the stored int. int.Parse throws on a non-numeric Id; the catch
                             // below then swallows it, and the remaining items are not added.
                             if (!Promotions.Any(i => i.Id.ToString() == item.Id)) {
-                                Promotions.Add(new Promotion() {
+                                Promotions.Add(new Model.Promotion() {
                                     Id = int.Parse(item.Id),
                                     Image = item.Imagen,
                                     ImageDetails = item.ImagenDetalle,

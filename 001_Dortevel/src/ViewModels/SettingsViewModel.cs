@@ -12,9 +12,7 @@ using Dortevel.Views;
 using LanbeLia.Services;
 using LanbeLia.Model;
 using Dortevel.Services.Api;
-using LanbeLia.Common.Services;
 using Dortevel.Services;
-using Dortevel.Models.Api.Response;
 using Rg.Plugins.Popup.Services;
 
 namespace Dortevel.ViewModels

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Dortevel.Helpers;
-using Dortevel.Messages.Messages;
 using Dortevel.Model;
 using Dortevel.Views;
 using Xamarin.Forms;

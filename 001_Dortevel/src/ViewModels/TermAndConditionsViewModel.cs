@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using Dortevel.Helpers;
-using Dortevel.Messages.Messages;
 using Dortevel.Services;
 using Dortevel.Views;
 using LanbeLia.Services;

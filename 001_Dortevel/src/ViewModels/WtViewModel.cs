@@ -1,7 +1,6 @@
 using Dortevel.Helpers;
 using Dortevel.ViewModels.Base;
 using Dortevel.Views;
-using Dortevel.Views.Session;
 using Dortevel.Views.Walkthrough;
 using System;
 using System.Collections.ObjectModel;

@@ -1,15 +1,12 @@
 using System;
 using Dortevel.Controls;
-using Dortevel.Interface;
 using Dortevel.Model;
 using Dortevel.Services;
-using Dortevel.Utils;
 using Dortevel.ViewModels.Stores;
 using Xamarin.Forms;
 using Xamarin.Forms.Maps;
 using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
 using Xamarin.Forms.Xaml;
-using static Dortevel.ApiServices.ApiExceptionHandling;
 
 
 namespace Dortevel.Views

@@ -1,7 +1,6 @@
 using Xamanimation;
 using Dortevel.Helpers;
 using Dortevel.Model;
-using Dortevel.Resources;
 using Dortevel.Services;
 using Dortevel.ViewModels.Navigation;
 using Dortevel.Views.Navigation;
@@ -12,7 +11,6 @@ using Xamarin.Forms;
 using System.Threading.Tasks;
 using Newtonsoft.Json;
 using Xamarin.Essentials;
-using Dortevel.Helpers.Exceptions;
 using Dortevel.ViewModels.Base;
 
 namespace Dortevel.ViewModels.Games

@@ -1,6 +1,5 @@
 using Dortevel.Helpers;
 using Dortevel.Views.Games;
-using Dortevel.Views.Surveys;
 using System;
 using System.Threading.Tasks;
 using System.Windows.Input;

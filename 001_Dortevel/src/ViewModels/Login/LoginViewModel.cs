@@ -11,7 +11,6 @@ using Dortevel.Services;
 using Dortevel.Views.Walkthrough;
 using Dortevel.Enums;
 using System.Globalization;
-using Dortevel.Views.Handlers;
 using Dortevel.ViewModels.Base;
 using Xamarin.AppleSignIn;
 

@@ -1,7 +1,5 @@
 using Dortevel.Helpers;
-using Dortevel.Helpers.i18n;
 using Dortevel.Model;
-using Dortevel.Model.Request;
 using Dortevel.Services;
 using Dortevel.ViewModels.Base;
 using Rg.Plugins.Popup.Extensions;

@@ -4,7 +4,6 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading.Tasks;
 using Dortevel.Helpers;
-using Dortevel.Helpers.i18n;
 using Dortevel.Model;
 using Dortevel.Services;
 using Dortevel.ViewModels.Base;

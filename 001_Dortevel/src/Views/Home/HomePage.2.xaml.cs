@@ -1,9 +1,6 @@
 using Dortevel.Effects;
-using Dortevel.Models;
 using Dortevel.Services;
-using Dortevel.Utils;
 using Dortevel.Views.Base;
-using Dortevel.Views.Wallet;
 using FFImageLoading.Forms;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
@@ -11,7 +8,6 @@ using ZXing.Net.Mobile.Forms;
 
 namespace Dortevel.Views.Home
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class HomePage : BasePage
     {
         private DataTemplate CreatePromotionTemplate()

@@ -10,12 +10,7 @@ using Xamarin.Forms;
 using Map = Xamarin.Forms.Maps.Map;
 using Position = Xamarin.Forms.Maps.Position;
 using Rg.Plugins.Popup.Extensions;
-using Dortevel.Extensions;
-using Dortevel.Views.PopupPages;
 using Dortevel.Views.Base;
-using Dortevel.Models;
-using Dortevel.Resources;
-using Dortevel.Renters;
 
 namespace Dortevel.Views.Home
 {

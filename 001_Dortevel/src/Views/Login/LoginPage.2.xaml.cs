@@ -27,6 +27,7 @@ namespace Dortevel.Views.Login
             // This builds the whole tree in code and replaces Content. Anything that must touch
             // child views belongs after this call.
             InitializeComponent ();
+            BindingContext = new ViewModels.Login.LoginViewModel();
         }  
 
         public void UpdateContent(bool terms)

@@ -9,12 +9,6 @@ namespace Dortevel.Views.Login
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class LoginPage : ContentPage
     {
-        public LoginPage()
-        {
-            InitializeComponent();
-            BindingContext = new LoginViewModel();
-        }
-
         protected override void OnDisappearing()
         {
             base.OnDisappearing();

@@ -7,7 +7,6 @@ using Dortevel.Model;
 using Dortevel.Views.Base;
 using Dortevel.ViewModels.Notifications;
 using Dortevel.Helpers;
-using Dortevel.Resources;
 
 namespace Dortevel.Views.Notifications
 {

@@ -1,4 +1,3 @@
-using Dortevel.Models;
 using Dortevel.ViewModels.Base;
 using System.ComponentModel;
 using Xamarin.Forms;

@@ -1,6 +1,5 @@
 using System;
 using Dortevel.Controls;
-using Dortevel.Custom;
 using Dortevel.Helpers;
 using Dortevel.Model;
 using Dortevel.ViewModels.Offerts;

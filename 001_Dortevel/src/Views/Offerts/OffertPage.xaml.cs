@@ -3,7 +3,6 @@ using Dortevel.Interfaces;
 using Dortevel.Model;
 using Dortevel.ViewModels.Offerts;
 using Dortevel.Views.Base;
-using Dortevel.Views.LocalDatabase.Stored;
 using System;
 using System.ComponentModel;
 using Xamarin.Forms;

@@ -1,0 +1,10 @@
+namespace Dortevel.Helpers
+{
+    public enum GenderCat
+    {
+        None,
+        Female,
+        Male,
+        Otro
+    }
+}

@@ -1,0 +1,7 @@
+namespace Dortevel.Interfaces
+{
+    public interface IBarcode
+    {
+        string GetBarcodeImage(string code);
+    }
+}

@@ -1,0 +1,11 @@
+namespace Dortevel.Interfaces
+{
+    public interface IManagerAppVersion
+    {
+        string GetBuildNumber();
+        string AppVersionName();
+        void CloseApplication();
+        string HardwareMode();
+        void CopyText(string Data);
+    }
+}

@@ -1,0 +1,7 @@
+namespace Dortevel.Interfaces
+{
+    public interface IPushNotificationService
+    {
+        void DeleteNotificationFromNotificationCenter(string notificationID);
+    }
+}

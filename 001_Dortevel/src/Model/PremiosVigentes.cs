@@ -1,0 +1,8 @@
+using Newtonsoft.Json;
+
+namespace Dortevel.Model
+{
+    public class PremiosVigentes
+    {
+    }
+}

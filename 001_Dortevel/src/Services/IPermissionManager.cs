@@ -1,0 +1,7 @@
+namespace Dortevel.Services
+{
+    public interface IPermissionManager
+    {
+        bool CheckPermissions(bool request);
+    }
+}

@@ -1,0 +1,369 @@
+// Plain stand-in for the phone: hosts a Xamarin.Forms Application on the UI loop, shows its
+// screen as text and takes the user's commands.
+//
+// API for the Host's Program and for tests (one phone at a time: Xamarin.Forms keeps static state):
+//   var phone = Phone.Start(() => new App(), dataDir, serverUrl);  // or Phone.Start(dataDir, serverUrl) for Dortevel.App
+//   phone.Screen                  // the current screen text (after the last command settled)
+//   phone.Do("tap 3")             // runs one command, waits until the app is idle, returns what it printed + the screen
+//   phone.App / phone.Loop        // the Application and the UI loop (phone.Loop.Invoke(() => ...) to touch the UI)
+//   phone.Server                  // the in-process server stand-in, when the phone started one
+//   phone.Dispose()
+// Commands: tap N, type N TEXT, pick N OPTION, date N YYYY-MM-DD, check N, answer BUTTON, back, menu,
+// resume, sleep, quit, plus the app's own (push, scan: see Phone.Extra).
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Text;
+using System.Threading;
+using Xamarin.Forms;
+using Xamarin.Forms.Internals;
+
+namespace Dortevel.Host
+{
+    public sealed partial class Phone : IDisposable
+    {
+        static Phone current;
+        static readonly object logGate = new object();
+        static readonly StringBuilder pendingLog = new StringBuilder();
+
+        public UiLoop Loop { get; }
+        public Application App { get; private set; }
+        public object Server { get; internal set; }
+        public string Screen { get; private set; } = "";
+
+        /// <summary>App-specific commands (name -> handler run on the UI loop with the rest of the line).</summary>
+        public readonly Dictionary<string, Action<string>> Extra = new Dictionary<string, Action<string>>(StringComparer.OrdinalIgnoreCase);
+        internal Action OnDispose;
+
+        readonly Screen screen = new Screen();
+        readonly List<object> dialogs = new List<object>();
+        bool menuOpen;
+        Page shownMain, shownPage, shownPopup;
+
+        /// <summary>Reports a device event (mail composed, link opened, ...); shown above the next screen.</summary>
+        public static void Log(string line)
+        {
+            lock (logGate) pendingLog.AppendLine(line);
+        }
+
+        Phone(UiLoop loop) => Loop = loop;
+        static readonly bool Debug = Environment.GetEnvironmentVariable("DORTEVEL_HOST_DEBUG") == "1";
+
+        /// <summary>Starts the phone: platform stand-ins, then the app made by createApp, then SendStart.</summary>
+        public static Phone Start(Func<Application> createApp, string dataDir = null, Action<Phone> registerDevices = null)
+        {
+            current?.Dispose();
+            if (dataDir != null) Xamarin.Essentials.DeviceStore.Folder = dataDir;
+            Xamarin.Essentials.DeviceStore.Log = Log;
+            lock (logGate) pendingLog.Clear();
+
+            var loop = new UiLoop();
+            var phone = current = new Phone(loop);
+            Device.PlatformServices = new PlatformServices(loop);
+            Device.Info = new PhoneDeviceInfo();
+            Device.SetIdiom(TargetIdiom.Phone);
+            Ticker.SetDefault(new LoopTicker(loop));
+            DependencyService.Register<ISystemResourcesProvider, SystemResources>();
+            DependencyService.Register<IDeserializer, PropertiesStore>();
+            registerDevices?.Invoke(phone);
+
+            MessagingCenter.Subscribe<Page, AlertArguments>(phone, Page.AlertSignalName, (p, a) => phone.dialogs.Add(a));
+            MessagingCenter.Subscribe<Page, ActionSheetArguments>(phone, Page.ActionSheetSignalName, (p, a) => phone.dialogs.Add(a));
+            MessagingCenter.Subscribe<Page, PromptArguments>(phone, Page.PromptSignalName, (p, a) => phone.dialogs.Add(a));
+
+            loop.Invoke(() =>
+            {
+                phone.App = createApp();
+                phone.App.DescendantAdded += (s, e) => { if (e.Element is Page page) page.IsPlatformEnabled = true; };
+                if (phone.App.MainPage != null) phone.App.MainPage.IsPlatformEnabled = true;
+                phone.App.SendStart();
+            });
+            phone.Settle();
+            return phone;
+        }
+
+        /// <summary>Runs one command line and returns the device events it caused followed by the new screen.</summary>
+        public string Do(string line)
+        {
+            line = (line ?? "").Trim();
+            if (line.Length == 0) return Screen;
+            var parts = line.Split(new[] { ' ' }, 2);
+            var verb = parts[0].ToLowerInvariant();
+            var rest = parts.Length > 1 ? parts[1].Trim() : "";
+            string error = null;
+            try
+            {
+                Loop.Invoke(() => error = Run(verb, rest));
+            }
+            catch (Exception e)
+            {
+                error = "error: " + (e is AggregateException a ? a.InnerException : e);
+            }
+            if (error != null) Log(error);
+            Settle();
+            return Screen;
+        }
+
+        string Run(string verb, string rest)
+        {
+            switch (verb)
+            {
+                case "tap": return WithItem(rest, (item, _) => { menuOpen = false; if (item.Tap == null) return "nothing to tap there"; item.Tap(); return null; });
+                case "type": return WithItem(rest, Type);
+                case "pick": return WithItem(rest, Pick);
+                case "date": return WithItem(rest, (item, arg) =>
+                {
+                    if (!(item.Element is DatePicker dp)) return "not a date";
+                    dp.Date = DateTime.ParseExact(arg, "yyyy-MM-dd", CultureInfo.InvariantCulture);
+                    return null;
+                });
+                case "check": return WithItem(rest, (item, _) =>
+                {
+                    if (!(item.Element is Switch || item.Element is CheckBox || item.Element is SwitchCell)) return "not a switch";
+                    item.Tap(); return null;
+                });
+                case "answer": return Answer(rest);
+                case "back": return Back();
+                case "menu": return Menu();
+                case "resume": App.SendResume(); return null;
+                case "sleep": App.SendSleep(); return null;
+                case "quit": return null;
+            }
+            if (Extra.TryGetValue(verb, out var extra)) { extra(rest); return null; }
+            return "unknown command: " + verb;
+        }
+
+        string WithItem(string rest, Func<Interactive, string, string> action)
+        {
+            if (dialogs.Count > 0) return "an alert is open: answer it first";
+            var parts = rest.Split(new[] { ' ' }, 2);
+            if (!int.TryParse(parts[0], out int n) || n < 1 || n > screen.Items.Count) return "no element " + parts[0];
+            var item = screen.Items[n - 1];
+            if (item.Element is VisualElement ve && !ve.IsEnabled) return "element " + n + " is disabled";
+            return action(item, parts.Length > 1 ? parts[1] : "");
+        }
+
+        static string Type(Interactive item, string text)
+        {
+            switch (item.Element)
+            {
+                case InputView input: input.Text = text; return null;   // Entry, Editor, SearchBar
+                case EntryCell cell: cell.Text = text; return null;
+                default: return "not a text field";
+            }
+        }
+
+        static string Pick(Interactive item, string option)
+        {
+            if (!(item.Element is Picker picker)) return "not a picker";
+            int index = picker.Items.IndexOf(picker.Items.FirstOrDefault(i => string.Equals(i, option, StringComparison.OrdinalIgnoreCase)));
+            if (index < 0) return "no option " + option;
+            picker.SelectedIndex = index;
+            return null;
+        }
+
+        string Answer(string button)
+        {
+            if (dialogs.Count == 0) return "no alert is open";
+            var dialog = dialogs[0];
+            bool Is(string b) => b != null && string.Equals(b, button, StringComparison.OrdinalIgnoreCase);
+            switch (dialog)
+            {
+                case AlertArguments alert:
+                    if (Is(alert.Accept)) alert.SetResult(true);
+                    else if (Is(alert.Cancel)) alert.SetResult(false);
+                    else return "no button " + button;
+                    break;
+                case ActionSheetArguments sheet:
+                    var choice = new[] { sheet.Cancel, sheet.Destruction }.Concat(sheet.Buttons ?? new string[0]).FirstOrDefault(Is);
+                    if (choice == null) return "no button " + button;
+                    sheet.SetResult(choice);
+                    break;
+                case PromptArguments prompt:
+                    if (Is(prompt.Cancel)) prompt.SetResult(null);
+                    else if (Is(prompt.Accept)) prompt.SetResult(prompt.InitialValue ?? "");
+                    else prompt.SetResult(button);
+                    break;
+            }
+            dialogs.RemoveAt(0);
+            return null;
+        }
+
+        string Back()
+        {
+            if (dialogs.Count > 0)
+            {
+                switch (dialogs[0])
+                {
+                    case AlertArguments a: a.SetResult(false); break;
+                    case ActionSheetArguments s: s.SetResult(s.Cancel); break;
+                    case PromptArguments p: p.SetResult(null); break;
+                }
+                dialogs.RemoveAt(0);
+                return null;
+            }
+            if (menuOpen) { menuOpen = false; return null; }
+            var main = App.MainPage;
+            if (main is FlyoutPage fp && fp.IsPresented) { fp.IsPresented = false; return null; }
+            var popup = Popups.Top();
+            if (popup != null)
+            {
+                if (!popup.SendBackButtonPressed()) Popups.Pop();
+                return null;
+            }
+            var modal = main?.Navigation.ModalStack.LastOrDefault();
+            if (modal != null)
+            {
+                if (!modal.SendBackButtonPressed()) main.Navigation.PopModalAsync();
+                return null;
+            }
+            if (main != null && !main.SendBackButtonPressed())
+                return "(back leaves the app)";
+            return null;
+        }
+
+        string Menu()
+        {
+            switch (App.MainPage)
+            {
+                case Shell shell when shell.FlyoutBehavior == FlyoutBehavior.Flyout: menuOpen = true; return null;
+                case FlyoutPage fp: fp.IsPresented = true; return null;
+                default: return "this page has no menu";
+            }
+        }
+
+        /// <summary>Waits until the app is idle, lets pages appear, and renders the screen.</summary>
+        void Settle()
+        {
+            for (int round = 0; round < 20; round++)
+            {
+                WaitIdle();
+                if (!Loop.Invoke(Prepare)) break;
+            }
+            string log;
+            lock (logGate) { log = pendingLog.ToString(); pendingLog.Clear(); }
+            Screen = log + Loop.Invoke(Render);
+        }
+
+        void WaitIdle()
+        {
+            var deadline = Environment.TickCount64 + 30000;
+            while (Environment.TickCount64 < deadline)
+            {
+                bool quiet = Loop.IsQuiet(out int openAsync, out long quietMs) && Network.Pending == 0;
+                quietMs = Math.Min(quietMs, Network.MsSinceLastDone);
+                int dialogCount = Loop.Invoke(() => dialogs.Count);
+                long need = openAsync > 0 && dialogCount == 0 ? 1200 : 100;
+                if (quiet && quietMs >= need) return;
+                if (Debug) Console.Error.WriteLine($"[idle] quiet={quiet} async={openAsync} quietMs={quietMs} net={Network.Pending} dialogs={dialogCount}");
+                Thread.Sleep(10);
+            }
+        }
+
+        /// <summary>The page the user sees inside a container page.</summary>
+        static Page Visible(Page page)
+        {
+            switch (page)
+            {
+                case Shell shell:
+                    var content = shell.CurrentItem?.CurrentItem?.CurrentItem;
+                    if (content != null) ((IShellContentController)content).GetOrCreateContent();
+                    return shell.CurrentPage == null ? shell : Visible(shell.CurrentPage);
+                case NavigationPage nav: return nav.CurrentPage == null ? nav : Visible(nav.CurrentPage);
+                case FlyoutPage fp: return fp.IsPresented ? fp.Flyout : Visible(fp.Detail);
+                case TabbedPage tp: return tp.CurrentPage == null ? tp : Visible(tp.CurrentPage);
+                default: return page;
+            }
+        }
+
+        static void Enable(Page page)
+        {
+            for (Element e = page; e != null; e = e.Parent)
+                if (e is Page p && !p.IsPlatformEnabled) p.IsPlatformEnabled = true;
+        }
+
+        bool Show(ref Page shown, Page now)
+        {
+            if (now != null) Enable(now);
+            if (now == shown) return false;
+            var old = shown;
+            shown = now;
+            old?.SendDisappearing();
+            now?.SendAppearing();
+            return true;
+        }
+
+        /// <summary>Sets up what is now on screen (platform enabled, appearing); true if anything changed.</summary>
+        bool Prepare()
+        {
+            var main = App.MainPage;
+            bool changed = Show(ref shownMain, main);
+            if (main == null) return changed;
+            var modal = main.Navigation.ModalStack.LastOrDefault();
+            changed |= Show(ref shownPage, Visible(modal ?? main));
+            changed |= Show(ref shownPopup, Popups.Top());
+            return changed;
+        }
+
+        string Render()
+        {
+            screen.Begin();
+            var main = App.MainPage;
+            if (main == null) { screen.Line("(blank screen)"); return screen.Text; }
+            var modal = main.Navigation.ModalStack.LastOrDefault();
+            var page = Visible(modal ?? main);
+            if (menuOpen && main is Shell menuShell)
+                screen.Menu(menuShell, e => ((IShellController)menuShell).OnFlyoutItemSelected(e));
+            else
+            {
+                var titleView = Shell.GetTitleView(page) ?? NavigationPage.GetTitleView(page);
+                screen.Page(page, modal != null ? "== modal" : "==");
+                if (titleView != null) { screen.Line("title bar:"); screen.Walk(titleView, false); }
+                if (modal == null && main is Shell shell && shell.CurrentItem != null && Shell.GetTabBarIsVisible(page))
+                {
+                    var section = shell.CurrentItem.CurrentItem;
+                    if (section != null)
+                        screen.Tabs("top tabs: ", section.Items, section.CurrentItem, t => section.CurrentItem = (ShellContent)t);
+                    screen.Tabs("tabs: ", shell.CurrentItem.Items, section, t => ((IShellItemController)shell.CurrentItem).ProposeSection((ShellSection)t, true));
+                }
+                var tabbed = (modal ?? main) as TabbedPage ?? (page.Parent as NavigationPage)?.Parent as TabbedPage ?? page.Parent as TabbedPage;
+                if (tabbed != null)
+                    screen.Line("tabs: " + string.Join("  ", tabbed.Children.Select(c => c.Title + (c == tabbed.CurrentPage ? "*" : ""))));
+            }
+            var popup = Popups.Top();
+            if (popup != null) screen.Page(popup, "-- popup");
+            if (dialogs.Count > 0)
+            {
+                switch (dialogs[0])
+                {
+                    case AlertArguments a:
+                        screen.Line("-- alert: " + a.Title);
+                        if (!string.IsNullOrEmpty(a.Message)) screen.Line(a.Message);
+                        screen.Line("answer: " + string.Join(" | ", new[] { a.Accept, a.Cancel }.Where(b => b != null)));
+                        break;
+                    case ActionSheetArguments s:
+                        screen.Line("-- action sheet: " + s.Title);
+                        screen.Line("answer: " + string.Join(" | ", (s.Buttons ?? new string[0]).Concat(new[] { s.Destruction, s.Cancel }).Where(b => b != null)));
+                        break;
+                    case PromptArguments p:
+                        screen.Line("-- prompt: " + p.Title);
+                        if (!string.IsNullOrEmpty(p.Message)) screen.Line(p.Message);
+                        screen.Line($"answer: TEXT | {p.Accept} | {p.Cancel}");
+                        break;
+                }
+            }
+            return screen.Text;
+        }
+
+        public void Dispose()
+        {
+            if (current == this) current = null;
+            MessagingCenter.Unsubscribe<Page, AlertArguments>(this, Page.AlertSignalName);
+            MessagingCenter.Unsubscribe<Page, ActionSheetArguments>(this, Page.ActionSheetSignalName);
+            MessagingCenter.Unsubscribe<Page, PromptArguments>(this, Page.PromptSignalName);
+            Loop.Stop();
+            OnDispose?.Invoke();
+        }
+    }
+}

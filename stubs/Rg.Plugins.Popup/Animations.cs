@@ -1,0 +1,36 @@
+// Stand-in for the NuGet package Rg.Plugins.Popup (not served here): only the members the app uses.
+using Rg.Plugins.Popup.Enums;
+using Xamarin.Forms;
+
+namespace Rg.Plugins.Popup.Enums
+{
+    public enum MoveAnimationOptions
+    {
+        Center,
+        Left,
+        Right,
+        Top,
+        Bottom
+    }
+}
+
+namespace Rg.Plugins.Popup.Animations
+{
+    /// <summary>Animation settings of a popup. Here popups appear and go at once, so these are only kept.</summary>
+    public interface IPopupAnimation
+    {
+    }
+
+    public class ScaleAnimation : IPopupAnimation
+    {
+        public uint DurationIn { get; set; } = 200;
+        public uint DurationOut { get; set; } = 200;
+        public Easing EasingIn { get; set; } = Easing.Linear;
+        public Easing EasingOut { get; set; } = Easing.Linear;
+        public bool HasBackgroundAnimation { get; set; } = true;
+        public MoveAnimationOptions PositionIn { get; set; } = MoveAnimationOptions.Center;
+        public MoveAnimationOptions PositionOut { get; set; } = MoveAnimationOptions.Center;
+        public double ScaleIn { get; set; } = 0.8;
+        public double ScaleOut { get; set; } = 0.8;
+    }
+}

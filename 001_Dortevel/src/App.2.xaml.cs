@@ -9,6 +9,7 @@ using Dortevel.Views.Nps;
 using LanbeLia.Model;
 using LanbeLia.Models;
 using LanbeLia.Services;
+using SessionManager = LanbeLia.Services.SessionManager;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

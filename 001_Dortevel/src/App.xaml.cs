@@ -121,7 +121,7 @@ namespace Dortevel
         {
         }
 
-        public static void ShowMessage(PushNotificationCategory pushNotificationCategory, string ID, string title, string message, string iconnumber, string extra, bool displayalert = false)
+        public static void ShowMessage(PushNotificationCategory pushNotificationCategory, string ID, string title, string message, string iconnumber = "", string extra = "", bool displayalert = false)
         {
             // The parameter is overwritten to true here, so every call goes to
             // ReceiveNotificationOnForeground and the TapOnNotification branch below is never

@@ -30,6 +30,13 @@ namespace Dortevel.Server
                 }).ToList());
             });
 
+            // A membership-scoped token for the signed-in user, read as a plain string.
+            app.MapGet(P + "/token", (HttpContext ctx) =>
+            {
+                if (Auth(ctx, state, out var u) is IResult bad) return bad;
+                return Routes.Text(state.IssueUserToken(u), 200);
+            });
+
             app.MapGet(P + "/subscriptions/mine/info", (HttpContext ctx) =>
             {
                 if (Auth(ctx, state, out var u) is IResult bad) return bad;

@@ -33,7 +33,7 @@ namespace Dortevel.Server
                 return Routes.Json(new Dictionary<string, object>
                 {
                     ["status"] = 200,
-                    ["data"] = new Dictionary<string, object> { ["promociones"] = current },
+                    ["data"] = new Dictionary<string, object> { ["promocionesVigentes"] = current },
                 });
             }
             app.MapGet(p + "/api/Promociones", (HttpContext ctx) => Offers(ctx, sb.Offers));
@@ -253,13 +253,13 @@ namespace Dortevel.Server
             return new Dictionary<string, object>
             {
                 ["id"] = pr.Id,
-                ["name"] = pr.Nombre,
-                ["description"] = pr.Descripcion,
-                ["image"] = pr.Imagen,
-                ["price"] = pr.Precio,
-                ["ratingValue"] = ratings.Count == 0 ? 0 : Math.Round(ratings.Average(), 1),
-                ["ratingCount"] = ratings.Count,
-                ["ratingValueCurrentUser"] = mine,
+                ["nombre"] = pr.Nombre,
+                ["descripcion"] = pr.Descripcion,
+                ["imagen"] = pr.Imagen,
+                ["precio"] = pr.Precio,
+                ["calificacion"] = ratings.Count == 0 ? 0 : Math.Round(ratings.Average(), 1),
+                ["totalCalificaciones"] = ratings.Count,
+                ["calificacionUsuario"] = mine.ToString(CultureInfo.InvariantCulture),
             };
         }
 
@@ -272,10 +272,13 @@ namespace Dortevel.Server
                 return new Dictionary<string, object>
                 {
                     ["id"] = q.Id,
+                    ["idReto"] = pl.Id,
+                    ["titulo"] = pl.Nombre,
                     ["pregunta"] = q.Pregunta,
+                    ["orden"] = pl.Preguntas.IndexOf(q) + 1,
                     ["contestada"] = chosen != null ? 1 : 0,
                     ["respuesta"] = chosen == null ? null : AnswerJson(q, chosen),
-                    ["respuestasList"] = q.Respuestas.Select(a => AnswerJson(q, a)).ToList(),
+                    ["respuestas"] = q.Respuestas.Select(a => AnswerJson(q, a)).ToList(),
                 };
             }).ToList();
             bool done = u != null && questions.All(q => (int)q["contestada"] == 1);
@@ -287,7 +290,7 @@ namespace Dortevel.Server
                 ["orden"] = pl.Orden,
                 ["totalPreguntas"] = pl.Preguntas.Count,
                 ["activo"] = done ? 0 : 1,
-                ["preguntasList"] = questions,
+                ["preguntas"] = questions,
             };
         }
 

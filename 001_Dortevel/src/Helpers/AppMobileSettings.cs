@@ -172,6 +172,15 @@ namespace Dortevel.Helpers
             set { Preferences.Set(IsLogin_propertyName, value); }
         }
 
+        /// <summary>
+        /// Whether the store's own review prompt may be used for the app rating.
+        /// </summary>
+        public static bool NativeRateSably
+        {
+            get { return Preferences.Get(nameof(NativeRateSably), true); }
+            set { Preferences.Set(nameof(NativeRateSably), value); }
+        }
+
         public static bool IsGuestUser
         {
             get { return Preferences.Get(IsGuestUser_propertyName, false); }

@@ -215,10 +215,9 @@ namespace Dortevel.Services
 
             try
             {
-                // A new handler and client are created for each send and disposed afterwards, so
-                // no connection state is shared between calls.
-                using (var handler = new HttpClientHandler())
-                using (var client = new HttpClient(handler))
+                // A new client is taken from the platform's network stack for each send and disposed
+                // afterwards, so no connection state is shared between calls.
+                using (var client = DependencyService.Get<IHttpClientHandler>().GetNative_HttpClient())
                 {
                     this.SetRequestLogs(request);
                    

@@ -897,7 +897,7 @@ namespace Dortevel.Services
             return (false, false, null);
         }
 
-        public async Task<(bool, GamesResponse, ErrorResponse)> GetGames()
+        public async Task<(bool Success, GamesResponse Games, ErrorResponse Error)> GetGames()
         {
             try
             {

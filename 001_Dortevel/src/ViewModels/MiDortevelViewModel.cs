@@ -9,6 +9,7 @@ using Dortevel.ViewModels.Base;
 using Dortevel.Views;
 using LanbeLia.Models;
 using LanbeLia.Services;
+using SessionManager = LanbeLia.Services.SessionManager;
 using Rg.Plugins.Popup.Extensions;
 using Xamarin.Essentials;
 using Xamarin.Forms;

@@ -10,6 +10,7 @@ using Rg.Plugins.Popup.Extensions;
 using Dortevel.Views.Popup;
 using Dortevel.Views;
 using LanbeLia.Services;
+using SessionManager = LanbeLia.Services.SessionManager;
 using LanbeLia.Model;
 using Dortevel.Services.Api;
 using Dortevel.Services;

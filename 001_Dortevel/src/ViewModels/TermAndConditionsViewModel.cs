@@ -4,6 +4,7 @@ using Dortevel.Helpers;
 using Dortevel.Services;
 using Dortevel.Views;
 using LanbeLia.Services;
+using SessionManager = LanbeLia.Services.SessionManager;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 

@@ -6,7 +6,7 @@
 //   phone.Screen                  // the current screen text (after the last command settled)
 //   phone.Do("tap 3")             // runs one command, waits until the app is idle, returns what it printed + the screen
 //   phone.App / phone.Loop        // the Application and the UI loop (phone.Loop.Invoke(() => ...) to touch the UI)
-//   phone.Server                  // the in-process server stand-in, when the phone started one
+//   phone.Server                  // the in-process server stand-in (RunningServer: Address, State), when the phone started one
 //   phone.Dispose()
 // Commands: tap N, type N TEXT, pick N OPTION, date N YYYY-MM-DD, check N, answer BUTTON, back, menu,
 // resume, sleep, quit, plus the app's own (push, scan: see Phone.Extra).
@@ -29,8 +29,10 @@ namespace Dortevel.Host
 
         public UiLoop Loop { get; }
         public Application App { get; private set; }
-        public object Server { get; internal set; }
         public string Screen { get; private set; } = "";
+
+        /// <summary>True after "sleep" until "resume": the app is in the background.</summary>
+        public bool Asleep { get; private set; }
 
         /// <summary>App-specific commands (name -> handler run on the UI loop with the rest of the line).</summary>
         public readonly Dictionary<string, Action<string>> Extra = new Dictionary<string, Action<string>>(StringComparer.OrdinalIgnoreCase);
@@ -126,8 +128,8 @@ namespace Dortevel.Host
                 case "answer": return Answer(rest);
                 case "back": return Back();
                 case "menu": return Menu();
-                case "resume": App.SendResume(); return null;
-                case "sleep": App.SendSleep(); return null;
+                case "resume": Asleep = false; App.SendResume(); return null;
+                case "sleep": Asleep = true; App.SendSleep(); return null;
                 case "quit": return null;
             }
             if (Extra.TryGetValue(verb, out var extra)) { extra(rest); return null; }
@@ -253,7 +255,7 @@ namespace Dortevel.Host
             {
                 bool quiet = Loop.IsQuiet(out int openAsync, out long quietMs) && Network.Pending == 0;
                 quietMs = Math.Min(quietMs, Network.MsSinceLastDone);
-                int dialogCount = Loop.Invoke(() => dialogs.Count);
+                int dialogCount = dialogs.Count;
                 long need = openAsync > 0 && dialogCount == 0 ? 1200 : 100;
                 if (quiet && quietMs >= need) return;
                 if (Debug) Console.Error.WriteLine($"[idle] quiet={quiet} async={openAsync} quietMs={quietMs} net={Network.Pending} dialogs={dialogCount}");
@@ -302,7 +304,10 @@ namespace Dortevel.Host
             if (main == null) return changed;
             var modal = main.Navigation.ModalStack.LastOrDefault();
             changed |= Show(ref shownPage, Visible(modal ?? main));
-            changed |= Show(ref shownPopup, Popups.Top());
+            // The popup stand-in sends Appearing/Disappearing to its pages itself.
+            var popup = Popups.Top();
+            if (popup != shownPopup) { shownPopup = popup; changed = true; }
+            if (popup != null) Enable(popup);
             return changed;
         }
 

@@ -19,6 +19,9 @@ namespace Dortevel.Host
 
     sealed class Screen
     {
+        /// <summary>Badges drawn on toolbar items (IToolbarItemBadgeService).</summary>
+        public static readonly ConditionalWeakTable<ToolbarItem, string> Badges = new ConditionalWeakTable<ToolbarItem, string>();
+
         readonly StringBuilder sb = new StringBuilder();
         public readonly List<Interactive> Items = new List<Interactive>();
         // Template content made for the items of list views, kept so it keeps its state between renders.
@@ -59,7 +62,7 @@ namespace Dortevel.Host
             var items = page.ToolbarItems.Where(t => !string.IsNullOrEmpty(t.Text) || t.IconImageSource != null).ToList();
             if (items.Count == 0) return;
             Line("toolbar: " + string.Join("  ", items.Select(t =>
-                $"[{Add(t, () => ((IMenuItemController)t).Activate())}] {(string.IsNullOrEmpty(t.Text) ? Describe(t.IconImageSource) : t.Text)}")));
+                $"[{Add(t, () => ((IMenuItemController)t).Activate())}] {(string.IsNullOrEmpty(t.Text) ? Describe(t.IconImageSource) : t.Text)}{(Badges.TryGetValue(t, out var badge) && !string.IsNullOrEmpty(badge) ? $" ({badge})" : "")}")));
         }
 
         public void Tabs(string heading, IEnumerable<BaseShellItem> tabs, BaseShellItem current, Action<BaseShellItem> select)
@@ -97,8 +100,7 @@ namespace Dortevel.Host
             {
                 case Label label:
                     var text = LabelText(label);
-                    if (tapAction != null && !insideTap) Line($"[{Add(label, tapAction)}] tap: {text}");
-                    else if (tapAction != null) Line($"[{Add(label, tapAction)}] tap: {text}");
+                    if (tapAction != null) Line($"[{Add(label, tapAction)}] tap: {text}");
                     else if (!insideTap && !string.IsNullOrWhiteSpace(text)) Line(text);
                     if (label.FormattedText != null)
                         foreach (var span in label.FormattedText.Spans)
@@ -166,6 +168,15 @@ namespace Dortevel.Host
                 return; // plain pictures are not described
             }
 
+            // Other item views (package stand-ins): any view with ItemsSource and ItemTemplate.
+            var type = view.GetType();
+            if (type.GetProperty("ItemsSource")?.GetValue(view) is IEnumerable source && type.GetProperty("ItemTemplate")?.GetValue(view) is DataTemplate itemTemplate)
+                foreach (var item in source)
+                {
+                    Line("- item:");
+                    Walk(Made(view, item, item, itemTemplate), insideTap);
+                }
+
             foreach (var child in ((IElementController)view).LogicalChildren.OfType<View>())
                 Walk(child, insideTap);
         }
@@ -229,13 +240,14 @@ namespace Dortevel.Host
         }
 
         /// <summary>The view for one item of a list: the item itself when it is a view, else its template's content bound to it.</summary>
-        View Made(ItemsView owner, object key, object item, DataTemplate template)
+        View Made(View owner, object key, object item, DataTemplate template)
         {
             if (item is View v) return v;
-            if (!lastSource.TryGetValue(owner, out var src) || !ReferenceEquals(src, owner.ItemsSource))
+            var itemsSource = owner.GetType().GetProperty("ItemsSource")?.GetValue(owner) ?? "none";
+            if (!lastSource.TryGetValue(owner, out var src) || !ReferenceEquals(src, itemsSource))
             {
                 made.Remove(owner);
-                lastSource.AddOrUpdate(owner, owner.ItemsSource ?? (object)"none");
+                lastSource.AddOrUpdate(owner, itemsSource);
             }
             var cache = made.GetOrCreateValue(owner);
             if (cache.TryGetValue(key, out var existing)) return (View)existing;

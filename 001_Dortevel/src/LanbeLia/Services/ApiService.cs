@@ -10,6 +10,7 @@ using Openpay.Xamarin.Abstractions;
 using Dortevel.Model.Api;
 using Dortevel.Services.Api;
 using System.Collections.Generic;
+using System.Linq;
 using Newtonsoft.Json.Linq;
 using Xamarin.Essentials;
 using Xamarin.Forms;
@@ -441,6 +442,29 @@ namespace LanbeLia.Services
             }
         }
 
+        /// <summary>
+        /// The rating notifications for the stored rate; the parameters go in the query string.
+        /// </summary>
+        public async Task<Response<List<NotificationsDetailResponse>, ErrorResponse>> GetNotificationsNps(IDictionary<string, object> parameters)
+        {
+            AuthToken = await GetApiToken();
+            var query = string.Join("&", parameters.Select(p => p.Key + "=" + Uri.EscapeDataString(p.Value?.ToString() ?? "")));
+            IDictionary<string, string> _params = FormOptions(null, "/notificaciones?" + query);
+            _params.Add("useNewApi", "true");
+            return await base.GetWithResponse<List<NotificationsDetailResponse>, ErrorResponse>(_params);
+        }
+
+        /// <summary>
+        /// Sends the answer to a rating notification; the parameters are the JSON body.
+        /// </summary>
+        public async Task<Response<bool, ErrorResponse>> SetNotificationsNps(IDictionary<string, object> parameters)
+        {
+            AuthToken = await GetApiToken();
+            IDictionary<string, string> _params = FormOptions(null, "/notificaciones");
+            _params.Add("useNewApi", "true");
+            return await base.PostWithResponse<bool, ErrorResponse>(_params, JsonConvert.SerializeObject(parameters));
+        }
+
         public async Task<Response<List<ShoppingModel>, ErrorResponse>> MyShopping()
         {
             AuthToken = await GetApiToken();
@@ -739,7 +763,7 @@ namespace LanbeLia.Services
             var serializedObject = JsonConvert.SerializeObject(card);
             var content = new StringContent(serializedObject, Encoding.UTF8, "application/json");
 
-            using (var httpClient = new HttpClient())
+            using (var httpClient = Client.GetNative_HttpClient())
             {
                 httpClient.BaseAddress = new Uri(OPENPAY_BASE_URL);
                 // Basic auth with the public key as user name and an empty password, which is why

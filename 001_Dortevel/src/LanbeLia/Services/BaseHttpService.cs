@@ -17,6 +17,11 @@ namespace LanbeLia.Services
 {
     public abstract class BaseHttpService
     {
+        /// <summary>
+        /// The platform's network stack; every request is sent through a client it hands out.
+        /// </summary>
+        public Dortevel.Interfaces.IHttpClientHandler Client => Xamarin.Forms.DependencyService.Get<Dortevel.Interfaces.IHttpClientHandler>();
+
         private const string ApiToken = "ApiToken";
         private const string ReloadToken = "ReloadToken";
         private const string TokenExpirationTime = "TokenExpirationTime";
@@ -329,8 +334,7 @@ namespace LanbeLia.Services
             var ini = DateTime.Now;
             try
             {
-                var httpClientHandler = new HttpClientHandler();
-                using (var client = new HttpClient(httpClientHandler))
+                using (var client = Client.GetNative_HttpClient())
                 {
                     client.Timeout = TimeSpan.FromSeconds(30);
                     ini = DateTime.Now;

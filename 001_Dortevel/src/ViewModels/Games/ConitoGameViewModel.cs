@@ -219,7 +219,7 @@ namespace Dortevel.ViewModels.Games
                 {
                     // A missing or unparsable stored value parses as 0, so on a first run any
                     // positive score counts as a new record.
-                    int.TryParse(AppSettings.GetProperty(ApplicationSettingsConstants.HIGHEST_SCORE_CONITO), out int existingScore);
+                    int.TryParse(AppSettings.GetProperty(AppSettings.HighestScoreConito), out int existingScore);
                     // An unparsable newScore becomes 0 and never beats the stored score, so
                     // non-numeric input is ignored here.
                     int.TryParse(newScore, out int newHigestScore);
@@ -228,20 +228,20 @@ namespace Dortevel.ViewModels.Games
                     // both the device and the server untouched.
                     if (newHigestScore > existingScore)
                     {
-                        AppSettings.SetProperty(ApplicationSettingsConstants.HIGHEST_SCORE_CONITO, newScore);
+                        AppSettings.SetProperty(AppSettings.HighestScoreConito, newScore);
                         HighestScore = newScore;
                         // The record is already saved on the device at this point; only signed-in
                         // non-guests also push it to the server.
-                        if (AppSettings.GetBoleanProperty(ApplicationSettingsConstants.IS_LOGIN_IN) && !AppSettings.GetBoleanProperty(ApplicationSettingsConstants.IS_INVITE))
+                        if (AppSettings.GetBoleanProperty(AppSettings.IsLoginIn) && !AppSettings.GetBoleanProperty(AppSettings.IsInvite))
                         {
                             try
                             {
                                 // The game id is passed as the literal "1" here, while the
                                 // leaderboard read below uses _gameId.
-                                var (success, resp, error) = await SessionManager.Instance.SaveGameScore("1", AppSettings.GetProperty(ApplicationSettingsConstants.EMAIL), newScore);
+                                var (success, resp, error) = await SessionManager.Instance.SaveGameScore("1", AppSettings.GetProperty(AppSettings.Email), newScore);
                                 if (success)
                                 {
-                                    var respList = await SessionManager.Instance.GetGameLeaderBoardData(_gameId, AppSettings.GetProperty(ApplicationSettingsConstants.EMAIL));
+                                    var respList = await SessionManager.Instance.GetGameLeaderBoardData(_gameId, AppSettings.GetProperty(AppSettings.Email));
 
                                     if (respList.Item1)
                                     {
@@ -250,8 +250,8 @@ namespace Dortevel.ViewModels.Games
                                             // The server's value replaces the local record, so the
                                             // device keeps whatever score the server reports for
                                             // this user, even if it is lower.
-                                            AppSettings.SetProperty(ApplicationSettingsConstants.HIGHEST_SCORE_CONITO, respList.Item2?.UsuarioActual?.PuntosString);
-                                            HighestScore = AppSettings.GetProperty(ApplicationSettingsConstants.HIGHEST_SCORE_CONITO);
+                                            AppSettings.SetProperty(AppSettings.HighestScoreConito, respList.Item2?.UsuarioActual?.PuntosString);
+                                            HighestScore = AppSettings.GetProperty(AppSettings.HighestScoreConito);
                                             // The current player is matched by CodigoUsuario, and
                                             // the flag is set before the list is wrapped so the
                                             // marked entry is in the bound collection.
@@ -297,7 +297,7 @@ namespace Dortevel.ViewModels.Games
 
                     try
                     {
-                        var resp = await SessionManager.Instance.GetGameLeaderBoardData(_gameId, AppSettings.GetProperty(ApplicationSettingsConstants.EMAIL));
+                        var resp = await SessionManager.Instance.GetGameLeaderBoardData(_gameId, AppSettings.GetProperty(AppSettings.Email));
 
                         if (resp.Item1)
                         {
@@ -307,7 +307,7 @@ namespace Dortevel.ViewModels.Games
                             if (resp.Item2?.UsuarioActual!=null)
                             {
                                 NombreApellidosCurrent = resp.Item2?.UsuarioActual?.Nombre;
-                                AppSettings.SetProperty(ApplicationSettingsConstants.HIGHEST_SCORE_CONITO, resp.Item2?.UsuarioActual?.PuntosString);
+                                AppSettings.SetProperty(AppSettings.HighestScoreConito, resp.Item2?.UsuarioActual?.PuntosString);
                                 HighestScore = resp.Item2?.UsuarioActual?.PuntosString;
                                 // Marking happens before the list is wrapped in a new collection
                                 // so the flagged entry is the one shown.
@@ -331,7 +331,7 @@ namespace Dortevel.ViewModels.Games
                         }
                         else
                         {
-                            NombreApellidosCurrent = AppSettings.GetProperty(ApplicationSettingsConstants.USER_NAME);
+                            NombreApellidosCurrent = AppSettings.GetProperty(AppSettings.UserName);
                             IsLoadingScores = false;
                             // A failed response shows the message area with empty text.
                             ErrorTextMessage = "";
@@ -340,7 +340,7 @@ namespace Dortevel.ViewModels.Games
                     }
                     catch (Exception e)
                     {
-                        NombreApellidosCurrent = AppSettings.GetProperty(ApplicationSettingsConstants.USER_NAME);
+                        NombreApellidosCurrent = AppSettings.GetProperty(AppSettings.UserName);
                         IsLoadingScores = false;
                         ErrorTextMessage = "Error al obtener los datos del servidor";
                         ShowErrorTextMessage = true;
@@ -359,7 +359,7 @@ namespace Dortevel.ViewModels.Games
                 {
                     // Without a connection the name falls back to the stored first name only, not
                     // the full name built in the constructor.
-                    NombreApellidosCurrent = AppSettings.GetProperty(ApplicationSettingsConstants.USER_NAME);
+                    NombreApellidosCurrent = AppSettings.GetProperty(AppSettings.UserName);
                     ErrorTextMessage = Resources.AppLabels.no_internet_available;
                     ShowErrorTextMessage = true;
                     IsLoadingScores = false;

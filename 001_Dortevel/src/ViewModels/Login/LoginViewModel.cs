@@ -5,6 +5,7 @@ using Dortevel.Model;
 using Dortevel.Model.Api;
 using Xamarin.Forms;
 using LanbeLia.Services;
+using SessionManager = LanbeLia.Services.SessionManager;
 using Dortevel.Views.Login;
 using LanbeLia.Models;
 using Dortevel.Services;

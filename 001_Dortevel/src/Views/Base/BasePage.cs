@@ -26,7 +26,7 @@ namespace Dortevel.Views.Base
         public BasePage(bool frommenu = true)
         {
             FromMenu = frommenu;
-            SetBinding(TitleProperty, "Title");
+            this.SetBinding(TitleProperty, "Title");
 
             NavigationPage.SetBackButtonTitle(this, "Regresar");
 
@@ -206,7 +206,7 @@ namespace Dortevel.Views.Base
 
             if (_loadingBox == null)
             {
-                _loadingBox = new Dortevel.LoadingPage();
+                _loadingBox = new Dortevel.Views.LoadingPage();
 
 
             }

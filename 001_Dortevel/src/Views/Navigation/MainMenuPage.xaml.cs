@@ -27,7 +27,7 @@ namespace Dortevel.Views.Navigation
             // logged in pairs or not at all.
             if (!string.IsNullOrEmpty((BindingContext as MainMenuViewModel).PageName))
             {
-                FirebaseService.SetLogData(logKey: "screen_id", logValue: GetType().Name);
+                FirebaseService.SetLogData("screen_id", GetType().Name);
                 FirebaseService.LogEvent(eventName: FirebaseService.EventName.screen_enter);
                 FirebaseService.SetCurrentScreen((BindingContext as MainMenuViewModel).PageName);
             }
@@ -37,7 +37,7 @@ namespace Dortevel.Views.Navigation
         {
             if (!string.IsNullOrEmpty((BindingContext as MainMenuViewModel).PageName))
             {
-                FirebaseService.SetLogData(logKey: "screen_id", logValue: GetType().Name);
+                FirebaseService.SetLogData("screen_id", GetType().Name);
                 FirebaseService.LogEvent(eventName: FirebaseService.EventName.screen_exit);
             }
         }

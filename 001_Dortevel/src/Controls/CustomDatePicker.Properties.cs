@@ -1,0 +1,11 @@
+using Xamarin.Forms;
+
+namespace Dortevel.Controls
+{
+    public partial class CustomDatePicker
+    {
+        public static readonly BindableProperty PlaceHolderProperty;
+        public static readonly BindableProperty PlaceHolderColorProperty;
+        public static readonly BindableProperty SelectedProperty;
+    }
+}

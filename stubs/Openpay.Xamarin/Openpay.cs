@@ -28,6 +28,16 @@ namespace Openpay.Xamarin.Abstractions
 
         [JsonProperty("expiration_year")]
         public string ExpirationYear { get; set; }
+
+        // Filled in the provider's answer (Token.Card); left out of a request while null.
+        [JsonProperty("brand", NullValueHandling = NullValueHandling.Ignore)]
+        public string Brand { get; set; }
+
+        [JsonProperty("bank_name", NullValueHandling = NullValueHandling.Ignore)]
+        public string BankName { get; set; }
+
+        [JsonProperty("type", NullValueHandling = NullValueHandling.Ignore)]
+        public string Type { get; set; }
     }
 
     /// <summary>The provider's answer to a card tokenization.</summary>

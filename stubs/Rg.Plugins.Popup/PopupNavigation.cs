@@ -39,8 +39,9 @@ namespace Rg.Plugins.Popup.Services
             if (page == null) throw new ArgumentNullException(nameof(page));
             if (stack.Contains(page)) throw new InvalidOperationException("The page has been pushed already. Pop or remove the page before to push it again");
             stack.Add(page);
-            // Parented to the application so DynamicResource/StaticResource lookups and bindings work.
-            page.Parent = Application.Current;
+            // Parented to the main page, as the plugin does on the phone: resource lookups reach the
+            // application, and the popup's own Navigation reaches the main page's (modal pushes).
+            page.Parent = (Element)Application.Current.MainPage ?? Application.Current;
             page.SendAppearing();
             return Task.CompletedTask;
         }

@@ -216,7 +216,7 @@ namespace Dortevel.Server
                         ["descripcion"] = p.Descripcion,
                         ["origen"] = store?.Nombre ?? "",
                         ["fecha"] = p.Fecha,
-                        ["colorHex"] = store?.ColorHex ?? "#5CB948",
+                        ["color_hex"] = store?.ColorHex ?? "#5CB948",
                         ["puntos"] = p.Puntos,
                         ["tiendaId"] = p.StoreId,
                     };
@@ -353,14 +353,16 @@ namespace Dortevel.Server
         }
 
         /// <summary>
-        /// The sign-in stand-ins' tokens name the user: "fake-oauth:&lt;email&gt;" or the bare
-        /// e-mail. Anything else is refused, as a real provider's bad token would be.
+        /// The sign-in stand-ins' tokens name the user: "fake-oauth:&lt;email&gt;", the Host's
+        /// "standin:&lt;provider&gt;:&lt;email&gt;" or the bare e-mail. Anything else is refused, as a
+        /// real provider's bad token would be.
         /// </summary>
         internal static string EmailFromOAuthToken(string token)
         {
             if (string.IsNullOrWhiteSpace(token)) return null;
             token = token.Trim();
             if (token.StartsWith("fake-oauth:", StringComparison.OrdinalIgnoreCase)) token = token.Substring("fake-oauth:".Length);
+            if (token.StartsWith("standin:", StringComparison.OrdinalIgnoreCase)) token = token.Substring(token.LastIndexOf(':') + 1);
             return State.IsEmail(token) ? token.Trim() : null;
         }
 
@@ -421,6 +423,7 @@ namespace Dortevel.Server
             ["id"] = n.Id,
             ["titulo"] = n.Titulo,
             ["mensaje"] = n.Mensaje,
+            ["descripcionLarga"] = n.DescripcionLarga ?? "",
             ["imagen"] = n.Imagen,
             ["fecha"] = n.Fecha,
             ["categoria"] = n.Categoria,

@@ -1,6 +1,5 @@
 // Stand-in for the NuGet package ZXing.Net.Mobile.Forms (not served here): only the members the app uses.
 using System.Collections.Generic;
-using System.Linq;
 using Xamarin.Forms;
 using ZXing.Mobile;
 

@@ -16,6 +16,8 @@ namespace Dortevel.Model
         public string Imagen { get; set; }
         [JsonProperty("orden")]
         public int Orden { get; set; }
+        [JsonProperty("totalPreguntas")]
+        public int TotalPreguntas { get; set; }
         [JsonProperty("activo")]
         public int Activo { get; set; }
         [JsonProperty("preguntas")]

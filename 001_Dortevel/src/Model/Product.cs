@@ -10,6 +10,15 @@ namespace Dortevel.Model
         public string Name { get; set; }
         [JsonProperty("imagen")]
         public string Image { get; set; }
+        [JsonProperty("descripcion")]
+        public string Description { get; set; }
+        [JsonProperty("precio")]
+        public string Price { get; set; }
+        /// <summary>
+        /// Average of all users' ratings; ProductsCatalogItemTemplate draws it as stars.
+        /// </summary>
+        [JsonProperty("calificacion")]
+        public double RatingValue { get; set; }
         [JsonProperty("calificacionUsuario")]
         public string RatingValueCurrentUser { get; set; }
     }

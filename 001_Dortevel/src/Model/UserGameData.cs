@@ -13,5 +13,11 @@ namespace Dortevel.Model
 
         [JsonIgnore]
         public string PuntosString => Puntos.ToString();
+
+        /// <summary>
+        /// Set by the leaderboard screens on the signed-in player's row, which they highlight.
+        /// </summary>
+        [JsonIgnore]
+        public bool IsCurrentUser { get; set; }
     }
 }

@@ -7,6 +7,8 @@ namespace Dortevel.Model
     /// </summary>
     public class UserModel
     {
+        [JsonProperty("nombre")]
+        public string Name { get; set; }
         [JsonProperty("apellidos")]
         public string LastName { get; set; }
         [JsonProperty("fechaNacimiento")]

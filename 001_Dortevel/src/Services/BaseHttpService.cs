@@ -87,7 +87,7 @@ namespace Dortevel.Services
                 request.Headers.TryAddWithoutValidation("plataform",
                     Device.RuntimePlatform == Device.Android ? "android" : "ios");
 
-                var idUser = AppSettings.GetProperty("IdUser");
+                var idUser = AppMobileSettings.UserId;
 
                 if (!string.IsNullOrEmpty(idUser))
                 {
@@ -136,7 +136,7 @@ namespace Dortevel.Services
                 request.Headers.TryAddWithoutValidation("plataform",
                     Device.RuntimePlatform == Device.Android ? "android" : "ios");
 
-                var idUser = AppSettings.GetProperty("IdUser");
+                var idUser = AppMobileSettings.UserId;
 
                 if (!string.IsNullOrEmpty(idUser))
                 {
@@ -185,7 +185,7 @@ namespace Dortevel.Services
                 request.Headers.TryAddWithoutValidation("plataform",
                     Device.RuntimePlatform == Device.Android ? "android" : "ios");
 
-                var idUser = AppSettings.GetProperty("IdUser");
+                var idUser = AppMobileSettings.UserId;
 
                 if (!string.IsNullOrEmpty(idUser))
                 {
@@ -459,7 +459,7 @@ namespace Dortevel.Services
                 request.Headers.TryAddWithoutValidation("plataform",
                     Device.RuntimePlatform == Device.Android ? "android" : "ios");
 
-                var idUser = AppSettings.GetProperty("IdUser");
+                var idUser = AppMobileSettings.UserId;
 
                 if (!string.IsNullOrEmpty(idUser))
                 {

@@ -47,7 +47,10 @@ namespace Dortevel.ViewModels
         public override async void OnAppearing()
         {
             base.OnAppearing();
-            IsLoading = true;
+            // During the five-second hold no load runs that would clear the spinner again, so it
+            // is only shown when a load can start.
+            if (!_isLoadingData)
+                IsLoading = true;
             await LoadDataAsync();
 
         }

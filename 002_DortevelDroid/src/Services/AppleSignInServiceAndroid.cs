@@ -6,6 +6,8 @@ using Firebase.Auth;
 using Xamarin.AppleSignIn;
 using AuthenticationServices = Xamarin.AppleSignIn;
 
+[assembly: Xamarin.Forms.Dependency(typeof(Dortevel.Droid.Services.AppleSignInServiceAndroid))]
+
 namespace Dortevel.Droid.Services
 {
     /// <summary>

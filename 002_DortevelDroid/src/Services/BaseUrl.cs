@@ -1,6 +1,8 @@
 using Dortevel.Model;
 using Dortevel.Services;
 
+[assembly: Xamarin.Forms.Dependency(typeof(Dortevel.Droid.Services.BaseUrl))]
+
 namespace Dortevel.Droid.Services
 {
     public class BaseUrl : IBaseUrl

@@ -11,6 +11,8 @@ using Xamarin.Forms;
 using System.Threading.Tasks;
 using Dortevel.Core.Localization;
 
+[assembly: Xamarin.Forms.Dependency(typeof(Dortevel.Droid.Services.DBFirebaseManagerImpl))]
+
 namespace Dortevel.Droid.Services
 {
     /// <summary>

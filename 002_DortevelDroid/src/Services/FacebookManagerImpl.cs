@@ -11,6 +11,8 @@ using Xamarin.Facebook.AppEvents;
 using Xamarin.Facebook.Login;
 using App = Android.App.Application;
 
+[assembly: Xamarin.Forms.Dependency(typeof(Dortevel.Droid.Services.FacebookManagerImpl))]
+
 namespace Dortevel.Droid.Services
 {
     /// <summary>

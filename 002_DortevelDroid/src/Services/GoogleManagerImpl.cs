@@ -15,6 +15,8 @@ using static Android.Gms.Common.Apis.AvailabilityException;
 using Dortevel.Model;
 using Xamarin.Essentials;
 
+[assembly: Xamarin.Forms.Dependency(typeof(Dortevel.Droid.Services.GoogleManagerImpl))]
+
 namespace Dortevel.Droid.Services
 {
     /// <summary>

@@ -2,6 +2,8 @@ using System.Net.Http;
 using Dortevel.Interfaces;
 using Xamarin.Android.Net;
 
+[assembly: Xamarin.Forms.Dependency(typeof(Dortevel.Droid.Services.HttpClientHandlerImpl))]
+
 namespace Dortevel.Droid.Services
 {
     public class HttpClientHandlerImpl : IHttpClientHandler

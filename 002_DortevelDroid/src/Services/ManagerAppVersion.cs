@@ -8,6 +8,8 @@ using Android.Util;
 using Android.Net;
 using Dortevel.Interfaces;
 
+[assembly: Xamarin.Forms.Dependency(typeof(Dortevel.Droid.Services.ManagerAppVersion))]
+
 namespace Dortevel.Droid.Services
 {
     /// <summary>

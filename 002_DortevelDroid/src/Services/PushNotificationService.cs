@@ -6,6 +6,8 @@ using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 
+[assembly: Xamarin.Forms.Dependency(typeof(Dortevel.Droid.Services.PushNotificationService))]
+
 namespace Dortevel.Droid.Services
 {
     public class PushNotificationService : PushNotificationsBase, IPushNotificationService

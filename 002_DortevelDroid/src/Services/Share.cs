@@ -6,6 +6,8 @@ using Xamarin.Forms;
 using System.Threading.Tasks;
 using Dortevel.Services;
 
+[assembly: Xamarin.Forms.Dependency(typeof(Dortevel.Droid.Services.Share))]
+
 namespace Dortevel.Droid.Services
 {
     /// <summary>

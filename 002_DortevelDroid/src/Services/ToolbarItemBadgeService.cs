@@ -2,6 +2,8 @@ using Dortevel.Helpers;
 using Dortevel.Interfaces;
 using Xamarin.Forms;
 
+[assembly: Xamarin.Forms.Dependency(typeof(Dortevel.Droid.Services.ToolbarItemBadgeService))]
+
 namespace Dortevel.Droid.Services
 {
     /// <summary>

@@ -8,6 +8,8 @@ using System.Linq;
 using System.Threading.Tasks;
 using App = Android.App.Application;
 
+[assembly: Xamarin.Forms.Dependency(typeof(Dortevel.Droid.Services.UserTools))]
+
 namespace Dortevel.Droid.Services
 {
     public class UserTools : Dortevel.Services.IUserTools

@@ -70,9 +70,14 @@ namespace Dortevel.Host
             DependencyService.Register<IDeserializer, PropertiesStore>();
             registerDevices?.Invoke(phone);
 
-            MessagingCenter.Subscribe<Page, AlertArguments>(phone, Page.AlertSignalName, (p, a) => phone.dialogs.Add(a));
-            MessagingCenter.Subscribe<Page, ActionSheetArguments>(phone, Page.ActionSheetSignalName, (p, a) => phone.dialogs.Add(a));
-            MessagingCenter.Subscribe<Page, PromptArguments>(phone, Page.PromptSignalName, (p, a) => phone.dialogs.Add(a));
+            loop.Error = e =>
+            {
+                Console.Error.WriteLine("[app error] " + e);
+                Log($"[app error] {e.GetType().Name}: {e.Message}");
+            };
+            MessagingCenter.Subscribe<Page, AlertArguments>(phone, Page.AlertSignalName, (p, a) => phone.Open(a));
+            MessagingCenter.Subscribe<Page, ActionSheetArguments>(phone, Page.ActionSheetSignalName, (p, a) => phone.Open(a));
+            MessagingCenter.Subscribe<Page, PromptArguments>(phone, Page.PromptSignalName, (p, a) => phone.Open(a));
 
             loop.Invoke(() =>
             {
@@ -83,6 +88,13 @@ namespace Dortevel.Host
             });
             phone.Settle();
             return phone;
+        }
+
+        /// <summary>An alert, action sheet or prompt the app opened (kept on the UI loop).</summary>
+        void Open(object dialog)
+        {
+            if (Loop.IsOnThread) dialogs.Add(dialog);
+            else Loop.BeginInvoke(() => dialogs.Add(dialog));
         }
 
         /// <summary>Runs one command line and returns the device events it caused followed by the new screen.</summary>
@@ -238,9 +250,10 @@ namespace Dortevel.Host
         /// <summary>Waits until the app is idle, lets pages appear, and renders the screen.</summary>
         void Settle()
         {
+            var deadline = Environment.TickCount64 + 30000;
             for (int round = 0; round < 20; round++)
             {
-                WaitIdle();
+                WaitIdle(deadline);
                 if (!Loop.Invoke(Prepare)) break;
             }
             string log;
@@ -248,9 +261,13 @@ namespace Dortevel.Host
             Screen = log + Loop.Invoke(Render);
         }
 
-        void WaitIdle()
+        /// <summary>
+        /// Waits until nothing is queued or running on the UI loop, no timer is due soon and no HTTP
+        /// request is in flight, for 100 ms in a row (1.2 s while async void handlers are still
+        /// running, e.g. in a short Task.Delay), or until the deadline.
+        /// </summary>
+        void WaitIdle(long deadline)
         {
-            var deadline = Environment.TickCount64 + 30000;
             while (Environment.TickCount64 < deadline)
             {
                 bool quiet = Loop.IsQuiet(out int openAsync, out long quietMs) && Network.Pending == 0;

@@ -7,7 +7,8 @@ namespace Dortevel.Model.Api
     /// as Dortevel.Model.NotificationsDetailResponse, which the older Dortevel client reads for a
     /// single notification. Imagen is the picture App shows in a popup; TipoNps ("AP2" = app
     /// rating), DiasRespuesta (days between prompts), RequiereRespuesta and Id are the rating
-    /// fields App.3 reads.
+    /// fields App.3 reads. Titulo, Mensaje, Fecha and DescripcionLarga (the long text that only some
+    /// notifications have) are what the notifications list and detail pages show.
     /// </summary>
     public class NotificationsDetailResponse
     {
@@ -16,6 +17,18 @@ namespace Dortevel.Model.Api
 
         [JsonProperty("imagen")]
         public string Imagen { get; set; }
+
+        [JsonProperty("titulo")]
+        public string Titulo { get; set; }
+
+        [JsonProperty("mensaje")]
+        public string Mensaje { get; set; }
+
+        [JsonProperty("descripcionLarga")]
+        public string DescripcionLarga { get; set; }
+
+        [JsonProperty("fecha")]
+        public string Fecha { get; set; }
 
         [JsonProperty("tipoNps")]
         public string TipoNps { get; set; }

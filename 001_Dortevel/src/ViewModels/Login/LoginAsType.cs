@@ -14,7 +14,7 @@ namespace Dortevel.ViewModels.Login
 
     public enum RecoverPageOption
     {
-        RecoverPasswordPage,
+        ForgotPassword,
         RecoverAccountPages
     }
 }

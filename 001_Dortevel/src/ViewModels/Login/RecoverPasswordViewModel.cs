@@ -109,7 +109,7 @@ namespace Dortevel.ViewModels.Login
 
                     if (response.IsSuccess)
                     {
-                        await AlertManager.ShowAlert(_recoverPageOption == RecoverPageOption.ForgotPassword ? "¿OLVIDASTE TU CONTRASEÑA?" : "RESTABLECER CUENTA", "LE ENVIAMOS UN CORREO CON LA INFORMACIÓN PARA INGRESAR", "OK", AlertManager.AlertType.SendInfoToUser, null, null, primaryColorHex: "#1D3665", secondaryColorHex: "#5CB948");
+                        await AlertManager.ShowAlert(_recoverPageOption == RecoverPageOption.ForgotPassword ? "¿OLVIDASTE TU CONTRASEÑA?" : "RESTABLECER CUENTA", "LE ENVIAMOS UN CORREO CON LA INFORMACIÓN PARA INGRESAR", "OK", AlertManager.AlertType.SendInfoToUser, null, null, "#1D3665", "#5CB948");
                     }
                     else
                     {

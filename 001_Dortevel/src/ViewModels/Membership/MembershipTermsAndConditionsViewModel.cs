@@ -55,7 +55,7 @@ namespace Dortevel.ViewModels.Membership
             }
             set
             {
-                this.SetProperty<string>(ref this._source, value, nameof(this.SourceFile), (string)null);
+                this.SetProperty<string>(ref this._source, value, nameof(this.SourceFile));
             }
         }
 
@@ -67,7 +67,7 @@ namespace Dortevel.ViewModels.Membership
             }
             set
             {
-                this.SetProperty<string>(ref this._text, value, nameof(this.Text), (string)null);
+                this.SetProperty<string>(ref this._text, value, nameof(this.Text));
             }
         }
 
@@ -79,7 +79,7 @@ namespace Dortevel.ViewModels.Membership
             }
             set
             {
-                this.SetProperty<bool>(ref this._isLoading, value, nameof(this.IsLoading), (string)null);
+                this.SetProperty<bool>(ref this._isLoading, value, nameof(this.IsLoading));
             }
         }
 

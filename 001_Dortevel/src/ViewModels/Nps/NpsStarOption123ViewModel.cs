@@ -82,7 +82,7 @@ namespace Dortevel.ViewModels.Nps
 
         private async void ExecuteCloseCommand(object obj)
         {
-            await Shell.Current.Navigation.PopAsync();
+            await Shell.Current.Navigation.PopToRootAsync();
             await App.SaveOnClose();
             AppMobileSettings.IsOpenNPS = false;
         }

@@ -103,7 +103,7 @@ namespace Dortevel.ViewModels.Profile
             }
 
             var message = string.Empty;
-            var currentPassword = AppSettings.GetProperty("Password");
+            var currentPassword = AppMobileSettings.UserPassword;
 
             if (string.IsNullOrEmpty(currentPassword))
             {
@@ -130,13 +130,13 @@ namespace Dortevel.ViewModels.Profile
 
             IsBusy = true;
 
-            var response = await Services.SessionManager.Instance.UpdatePassword(AppSettings.GetProperty("IdUser"), Password);
+            var response = await Services.SessionManager.Instance.UpdatePassword(AppMobileSettings.UserId, Password);
 
             if (response.Item1)
             {
                 IsBusy = false;
 
-                AppSettings.SetProperty("Password", Password);
+                AppMobileSettings.UserPassword = Password;
 
                 await App.Current.MainPage.DisplayAlert("Dortevel", "Contraseña Actualizada", "Ok");
                 await NavigationPageHelper.Instance.PopAsync(true);

@@ -84,21 +84,21 @@ namespace Dortevel.ViewModels.Profile
 
         /// <summary>
         /// UserBirthDay starts as placeholder text until LoadProfileData replaces it. MinDate and
-        /// MaxDate are set only when a birthday is already stored. They allow picking from 80 years
-        /// before now up to 13 years before now.
+        /// MaxDate allow picking from 80 years before now up to 13 years before now; the date
+        /// picker keeps its date inside them, so they are set before any birthday is shown.
         /// </summary>
         public ProfileViewModel()
         {
             this.PageName = "Perfil";
             this.UserBirthDay = "Fecha de Cumpleaños";
+            DateTime now = DateTime.Now;
+            now = now.ToLocalTime();
+            this.MinDate = now.AddYears(-80);
+            now = DateTime.Now;
+            now = now.ToLocalTime();
+            this.MaxDate = now.AddYears(-13);
             if (!string.IsNullOrEmpty(AppSettings.GetProperty("UserBirthDay")))
             {
-                DateTime now = DateTime.Now;
-                now = now.ToLocalTime();
-                this.MinDate = now.AddYears(-80);
-                now = DateTime.Now;
-                now = now.ToLocalTime();
-                this.MaxDate = now.AddYears(-13);
                 try
                 {
                     // The stored birthday is always written as dd-MM-yyyy. If it does not parse,
@@ -432,12 +432,12 @@ namespace Dortevel.ViewModels.Profile
             try
             {
 
-                string idUser = AppSettings.GetProperty("IdUser");
+                string idUser = AppMobileSettings.UserId;
 
-                if (AppSettings.GetBoleanProperty("IsLoginIn"))
+                if (AppMobileSettings.IsLogin)
                 {
                     this.UserName = AppSettings.GetProperty("UserName");
-                    this.UserEmail = AppSettings.GetProperty("Email");
+                    this.UserEmail = AppMobileSettings.UserEmail;
                     this.UserLastName = AppSettings.GetProperty("UserLastName");
                     this.UserAvatar = "imgPerfilGreen";
                     try
@@ -486,6 +486,7 @@ namespace Dortevel.ViewModels.Profile
                             var data = await SessionManager.Instance.GetProfile(idUser);
                             if (data.Item2 != null && (data.Item2.Count() > 0))
                             {
+                                this.UserName = data.Item2[0].Name;
                                 this.UserLastName = data.Item2[0].LastName;
                                 string birthday = data.Item2[0].BirthDay;
                                 // The server decides whether the birthday may still be edited.
@@ -648,7 +649,7 @@ namespace Dortevel.ViewModels.Profile
                 return;
             }
             this.IsBusy = true;
-            string userId = AppSettings.GetProperty("IdUser");
+            string userId = AppMobileSettings.UserId;
             bool responseSuccess = false;
            
             if (dateSelected)
@@ -714,7 +715,7 @@ namespace Dortevel.ViewModels.Profile
 
 
             // Facebook accounts cannot change their password here.
-            if (AppSettings.GetBoleanProperty("IsFacebbokLoginIn"))
+            if (AppMobileSettings.IsFacebookLoginIn)
             {
                 await Application.Current.MainPage.DisplayAlert("Dortevel", "Lo sentimos, ha iniciado sesión usando Facebook, no es posible cambiar su contraseña", "Ok");
 
@@ -771,23 +772,9 @@ namespace Dortevel.ViewModels.Profile
                 AppSettings.SetProperty("HighestScoreConito", "0");
                 AppSettings.SetProperty("HighestScoreFlappyBird", "0");
 
-                // The modal is popped first, then the stack is popped to root. After that the
-                // first InitializePage in the stack is sent to the login page.
-                await Helpers.NavigationPageHelper.Instance.PopModalAsync();
-                await Helpers.NavigationPageHelper.Instance.PopToRootAsync();
-
-                
-                var pages = App.AppNavigation?.NavigationStack?.ToList();
-
-                foreach (Page page in pages)
-                {
-                    if (page is InitializePage)
-                    {
-                        var homeView = page.BindingContext as ViewModels.Navigation.InitializeViewModel;
-                        homeView.Navigate(ViewModels.Navigation.PageNavigation.Login);
-                        return;
-                    }
-                }
+                // The session itself is closed the way the rest of the app does it: the sign-in
+                // settings are reset and the login route is shown.
+                await App.LogOut();
             }
             catch (Exception )
             {
@@ -829,7 +816,7 @@ namespace Dortevel.ViewModels.Profile
             {
                 // Only the web and e-mail actions check connectivity first. The phone actions
                 // below do not.
-                DependencyService.Get<IUserTools>().SendEmail(new List<string> { "support@shop.example" }, null,  "", "Dortevel", null);
+                Email.ComposeAsync("", "Dortevel", "support@shop.example");
             });
         }
 

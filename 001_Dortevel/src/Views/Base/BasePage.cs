@@ -389,8 +389,9 @@ namespace Dortevel.Views.Base
 
                     if (isUrl)
                     {
-                        // The scanner is popped first so going back from the web page skips it.
-                        await NavigationPageHelper.Instance.PopAsync(true);
+                        // The scanner is popped first so going back from the web page skips it. The pop
+                        // is awaited on the scanner's own stack, so the push cannot land before it.
+                        await scanPage.Navigation.PopAsync(true);
                         await NavigationPageHelper.Instance.PushAsync(new WebViewPage(evento, false, false));
                         return;
                     }

@@ -17,7 +17,7 @@ namespace Dortevel.Views.Home
             return new DataTemplate(() =>
             {
                 var container = new Grid();
-                container.SetBinding(Layout.PaddingProperty, "ItemPadding");
+                container.SetBinding(Xamarin.Forms.Layout.PaddingProperty, "ItemPadding");
 
                 // Clipping keeps the picture inside the card's bounds.
                 var frame = new Frame

@@ -19,6 +19,8 @@ namespace Dortevel.Views.Home
         {
             App.TabSelected = Tabs.Home;
             InitializeComponent();
+            promotionsList.ItemTemplate = CreatePromotionTemplate();
+            storesList.ItemTemplate = LoadDataTemplate();
             BindingContext = new HomeViewModel();
             (BindingContext as HomeViewModel).ScanAction += Handle_ScanAction;
         }

@@ -11,7 +11,7 @@ namespace Dortevel.Views.Login
 		{
 			InitializeComponent();
 			// Supplies the Email, IsDoingTask and command bindings the XAML expects.
-			this.BindingContext = new RecoverPasswordViewModel(RecoverPageOption.RecoverPasswordPage);
+			this.BindingContext = new RecoverPasswordViewModel(RecoverPageOption.ForgotPassword);
 		}
 	}
 }

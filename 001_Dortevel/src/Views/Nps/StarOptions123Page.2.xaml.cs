@@ -11,14 +11,7 @@ namespace Dortevel.Views.Nps
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class StarOptions123Page : ContentPage
     {
-        public StarOptions123Page()
-        {
-            InitializeComponent();
-
-            thisPage = this;
-
-            BindingContext = new NpsStarOption123ViewModel();
-        }
+        private StarOptions123Page thisPage;
 
         private void InitializeComponent()
         {
@@ -49,14 +42,14 @@ namespace Dortevel.Views.Nps
             landscapeState.StateTriggers.Add(new OrientationStateTrigger { Orientation = Xamarin.Forms.Internals.DeviceOrientation.Landscape });
             landscapeState.Setters.Add(new Setter { Property = View.VerticalOptionsProperty, Value = ByIdiom(LayoutOptions.StartAndExpand, LayoutOptions.CenterAndExpand) });
             landscapeState.Setters.Add(new Setter { Property = View.MarginProperty, Value = ByIdiom(new Thickness(30, 0), new Thickness(230, 0)) });
-            landscapeState.Setters.Add(new Setter { Property = Layout.PaddingProperty, Value = ByIdiom(new Thickness(0, 10), new Thickness(0, 150)) });
+            landscapeState.Setters.Add(new Setter { Property = Xamarin.Forms.Layout.PaddingProperty, Value = ByIdiom(new Thickness(0, 10), new Thickness(0, 150)) });
             orientationStates.States.Add(landscapeState);
 
             var portraitState = new VisualState { Name = "Portrait" };
             portraitState.StateTriggers.Add(new OrientationStateTrigger { Orientation = Xamarin.Forms.Internals.DeviceOrientation.Portrait });
             portraitState.Setters.Add(new Setter { Property = View.VerticalOptionsProperty, Value = ByIdiom(LayoutOptions.StartAndExpand, LayoutOptions.StartAndExpand) });
             portraitState.Setters.Add(new Setter { Property = View.MarginProperty, Value = ByIdiom(new Thickness(15, 0), new Thickness(120, 0)) });
-            portraitState.Setters.Add(new Setter { Property = Layout.PaddingProperty, Value = ByIdiom(new Thickness(0, 20), new Thickness(0, 100)) });
+            portraitState.Setters.Add(new Setter { Property = Xamarin.Forms.Layout.PaddingProperty, Value = ByIdiom(new Thickness(0, 20), new Thickness(0, 100)) });
             orientationStates.States.Add(portraitState);
 
             VisualStateManager.GetVisualStateGroups(contentLayout).Add(orientationStates);
@@ -139,7 +132,7 @@ namespace Dortevel.Views.Nps
             var categoriesLayout = new StackLayout();
             categoriesLayout.SetBinding(VisualElement.IsVisibleProperty, new Binding("IsLoading", converter: (IValueConverter)GetResource("BoolInverse")));
             categoriesLayout.SetBinding(BindableLayout.ItemsSourceProperty, "Categories");
-            BindableLayout.SetItemTemplate(categoriesLayout, new DataTemplate(LoadCategoryTemplate));
+            BindableLayout.SetItemTemplate(categoriesLayout, CreateCategoryNpsTemplate());
             contentLayout.Children.Add(categoriesLayout);
 
             var loadingIndicator = new ActivityIndicator
@@ -239,13 +232,6 @@ namespace Dortevel.Views.Nps
             // The OnIdiom converts to T when assigned, so idioms other than phone or tablet get
             // T's default value.
             return new OnIdiom<T> { Phone = phone, Tablet = tablet };
-        }
-
-        private static object GetResource(string key)
-        {
-            // The resource dictionary indexer throws when the key is missing, so every key used
-            // here must exist in the application resources.
-            return Application.Current.Resources[key];
         }
     }
 }

@@ -5,14 +5,8 @@ using Xamarin.Forms.Xaml;
 
 namespace Dortevel.Views.Nps
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class StarOptions123Page : ContentPage
     {
-        public StarOptions123Page()
-        {
-            InitializeComponent();;
-        }
-
         /// <summary>
         /// Page resources take precedence; otherwise the application dictionary is used, whose
         /// indexer throws when the key is absent there too.
@@ -59,7 +53,7 @@ namespace Dortevel.Views.Nps
                     Style = (Style)GetResource("AllOptionsItemsNpsStacklayout")
                 };
                 optionsLayout.SetBinding(BindableLayout.ItemsSourceProperty, "Options");
-                BindableLayout.SetItemTemplate(optionsLayout, CreateOptionNpsTemplate());
+                BindableLayout.SetItemTemplate(optionsLayout, new DataTemplate(new gg.gh { root = this }.LoadDataTemplate));
 
                 var frameContent = new StackLayout
                 {

@@ -11,6 +11,8 @@ namespace Dortevel.Views.Nps
     {
     		internal sealed partial class gh
     		{
+    			internal StarOptions123Page root;
+
     			internal object LoadDataTemplate()
     			{
     				var optionGrid = new Grid();
@@ -18,9 +20,8 @@ namespace Dortevel.Views.Nps
 
     				var optionTap = new TapGestureRecognizer();
     				// The item's own binding context is the option, so the command is read from
-    				// the page named "thisPage" and receives the tapped option's Id as its
-    				// parameter.
-    				optionTap.SetBinding(TapGestureRecognizer.CommandProperty, new Binding("BindingContext.OnOptionCommand", source: root.FindByName<object>("thisPage")));
+    				// the page (thisPage) and receives the tapped option's Id as its parameter.
+    				optionTap.SetBinding(TapGestureRecognizer.CommandProperty, new Binding("BindingContext.OnOptionCommand", source: root.thisPage));
     				optionTap.SetBinding(TapGestureRecognizer.CommandParameterProperty, new Binding("Id"));
     				optionGrid.GestureRecognizers.Add(optionTap);
 

@@ -350,13 +350,13 @@ namespace Dortevel.Views.Nps
             // at the top, where scrolling can reach all of it.
             landscape.Setters.Add(new Setter { Property = View.VerticalOptionsProperty, Value = ByIdiom(LayoutOptions.StartAndExpand, LayoutOptions.CenterAndExpand) });
             landscape.Setters.Add(new Setter { Property = View.MarginProperty, Value = ByIdiom(new Thickness(30, 0), new Thickness(130, 0)) });
-            landscape.Setters.Add(new Setter { Property = Layout.PaddingProperty, Value = ByIdiom(new Thickness(0, 10), new Thickness(0, 80)) });
+            landscape.Setters.Add(new Setter { Property = Xamarin.Forms.Layout.PaddingProperty, Value = ByIdiom(new Thickness(0, 10), new Thickness(0, 80)) });
 
             var portrait = new VisualState { Name = "Portrait" };
             portrait.StateTriggers.Add(new OrientationStateTrigger { Orientation = Xamarin.Forms.Internals.DeviceOrientation.Portrait });
             portrait.Setters.Add(new Setter { Property = View.VerticalOptionsProperty, Value = ByIdiom(LayoutOptions.StartAndExpand, LayoutOptions.StartAndExpand) });
             portrait.Setters.Add(new Setter { Property = View.MarginProperty, Value = ByIdiom(new Thickness(30, 0), new Thickness(60, 0)) });
-            portrait.Setters.Add(new Setter { Property = Layout.PaddingProperty, Value = ByIdiom(new Thickness(0, 20), new Thickness(0)) });
+            portrait.Setters.Add(new Setter { Property = Xamarin.Forms.Layout.PaddingProperty, Value = ByIdiom(new Thickness(0, 20), new Thickness(0)) });
 
             var group = new VisualStateGroup();
             group.States.Add(landscape);

@@ -6,6 +6,8 @@ using LanbeLia.Services;
 using System;
 using System.Threading.Tasks;
 
+[assembly: Xamarin.Forms.Dependency(typeof(LanbeLia.Droid.Services.AuthFirebaseManagerImpl))]
+
 namespace LanbeLia.Droid.Services
 {
     /// <summary>

@@ -1,0 +1,12 @@
+// Plain stand-in for the phone: the native HTTP stack (002: HttpClientHandlerImpl). Requests of every
+// HttpClient already go to the server stand-in (see Phone/Network.cs).
+using System.Net.Http;
+using Dortevel.Interfaces;
+
+namespace Dortevel.Host
+{
+    sealed class NetworkStack : IHttpClientHandler
+    {
+        public HttpClient GetNative_HttpClient() => new HttpClient();
+    }
+}

@@ -9,6 +9,8 @@ namespace Dortevel.Model
     {
         [JsonProperty("nombre")]
         public string Name { get; set; }
+        [JsonProperty("correo")]
+        public string Email { get; set; }
         [JsonProperty("apellidos")]
         public string LastName { get; set; }
         [JsonProperty("fechaNacimiento")]

@@ -258,7 +258,10 @@ namespace Dortevel.Host
             }
             string log;
             lock (logGate) { log = pendingLog.ToString(); pendingLog.Clear(); }
-            Screen = log + Loop.Invoke(Render);
+            string text;
+            try { text = Loop.Invoke(Render); }
+            catch (Exception e) { Console.Error.WriteLine(e); text = "[screen error] " + (e.InnerException ?? e).Message + "\n"; }
+            Screen = log + text;
         }
 
         /// <summary>

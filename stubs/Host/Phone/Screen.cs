@@ -174,7 +174,8 @@ namespace Dortevel.Host
                 foreach (var item in source)
                 {
                     Line("- item:");
-                    Walk(Made(view, item, item, itemTemplate), insideTap);
+                    var made = Made(view, item, item, itemTemplate);
+                    if (made != null) Walk(made, insideTap);
                 }
 
             foreach (var child in ((IElementController)view).LogicalChildren.OfType<View>())
@@ -229,7 +230,7 @@ namespace Dortevel.Host
                 var view = Made(iv, item, item, iv.ItemTemplate);
                 if (iv is SelectableItemsView sel && sel.SelectionMode != SelectionMode.None)
                     Line($"- [{Add(view, () => sel.SelectedItem = item)}] item{(Equals(sel.SelectedItem, item) ? " (selected)" : "")}:");
-                else if (iv is CarouselView cv)
+                else if (iv is Xamarin.Forms.CarouselView cv)
                     Line($"- item{(Equals(cv.CurrentItem, item) ? " (current)" : "")}:");
                 else
                     Line("- item:");
@@ -258,7 +259,16 @@ namespace Dortevel.Host
             else
             {
                 var content = template.CreateContent();
-                view = content is ViewCell cell ? cell.View : (View)content;
+                if (content is ViewCell cell) view = cell.View;
+                else if (content is View v2) view = v2;
+                else
+                {
+                    // Not a view (e.g. a map pin): show its label and address.
+                    if (content is BindableObject bo) bo.BindingContext = item;
+                    var type = content.GetType();
+                    var text = string.Join(" ", new[] { "Label", "Text", "Address" }.Select(n => type.GetProperty(n)?.GetValue(content) as string).Where(t => !string.IsNullOrEmpty(t)));
+                    view = new Label { Text = $"{type.Name.ToLowerInvariant()}: {text}" };
+                }
             }
             view.BindingContext = item;
             view.Parent = owner;

@@ -668,7 +668,9 @@ namespace Dortevel.ViewModels.Login
                                     IsBusy = false;
                                     // No OnLoginCompleted call here, so IsBusy is reset by hand.
                                     // The user is not logged in yet, and the Firebase session is
-                                    // left open.
+                                    // left open. The loading page is popped on the UI loop, so the
+                                    // push waits a turn for it; otherwise it lands on that modal.
+                                    await Task.Yield();
                                     await Shell.Current.Navigation.PushAsync(new SaveEmailPage(), true);
                                     return;
                                 }

@@ -487,6 +487,7 @@ namespace Dortevel.ViewModels.Profile
                             if (data.Item2 != null && (data.Item2.Count() > 0))
                             {
                                 this.UserName = data.Item2[0].Name;
+                                this.UserEmail = data.Item2[0].Email;
                                 this.UserLastName = data.Item2[0].LastName;
                                 string birthday = data.Item2[0].BirthDay;
                                 // The server decides whether the birthday may still be edited.

@@ -40,7 +40,6 @@ namespace Dortevel.Host
 
         readonly Screen screen = new Screen();
         readonly List<object> dialogs = new List<object>();
-        bool menuOpen;
         Page shownMain, shownPage, shownPopup;
 
         /// <summary>Reports a device event (mail composed, link opened, ...); shown above the next screen.</summary>
@@ -123,7 +122,7 @@ namespace Dortevel.Host
         {
             switch (verb)
             {
-                case "tap": return WithItem(rest, (item, _) => { menuOpen = false; if (item.Tap == null) return "nothing to tap there"; item.Tap(); return null; });
+                case "tap": return WithItem(rest, (item, _) => { if (item.Tap == null) return "nothing to tap there"; item.Tap(); return null; });
                 case "type": return WithItem(rest, Type);
                 case "pick": return WithItem(rest, Pick);
                 case "date": return WithItem(rest, (item, arg) =>
@@ -217,8 +216,8 @@ namespace Dortevel.Host
                 dialogs.RemoveAt(0);
                 return null;
             }
-            if (menuOpen) { menuOpen = false; return null; }
             var main = App.MainPage;
+            if (main is Shell open && MenuShown(open)) { open.FlyoutIsPresented = false; return null; }
             if (main is FlyoutPage fp && fp.IsPresented) { fp.IsPresented = false; return null; }
             var popup = Popups.Top();
             if (popup != null)
@@ -241,7 +240,7 @@ namespace Dortevel.Host
         {
             switch (App.MainPage)
             {
-                case Shell shell when shell.FlyoutBehavior == FlyoutBehavior.Flyout: menuOpen = true; return null;
+                case Shell shell when HasFlyout(shell): shell.FlyoutIsPresented = true; return null;
                 case FlyoutPage fp: fp.IsPresented = true; return null;
                 default: return "this page has no menu";
             }
@@ -282,6 +281,16 @@ namespace Dortevel.Host
                 Thread.Sleep(10);
             }
         }
+
+        /// <summary>The Shell's flyout can open: its behaviour (or the current page's) is Flyout.</summary>
+        static bool HasFlyout(Shell shell)
+        {
+            var page = shell.CurrentPage;
+            var behavior = page != null && page.IsSet(Shell.FlyoutBehaviorProperty) ? Shell.GetFlyoutBehavior(page) : shell.FlyoutBehavior;
+            return behavior == FlyoutBehavior.Flyout;
+        }
+
+        static bool MenuShown(Shell shell) => shell.FlyoutIsPresented && HasFlyout(shell);
 
         /// <summary>The page the user sees inside a container page.</summary>
         static Page Visible(Page page)
@@ -338,8 +347,8 @@ namespace Dortevel.Host
             if (main == null) { screen.Line("(blank screen)"); return screen.Text; }
             var modal = main.Navigation.ModalStack.LastOrDefault();
             var page = Visible(modal ?? main);
-            if (menuOpen && main is Shell menuShell)
-                screen.Menu(menuShell, e => ((IShellController)menuShell).OnFlyoutItemSelected(e));
+            if (main is Shell menuShell && MenuShown(menuShell))
+                screen.Menu(menuShell, e => { menuShell.FlyoutIsPresented = false; ((IShellController)menuShell).OnFlyoutItemSelected(e); });
             else
             {
                 var titleView = Shell.GetTitleView(page) ?? NavigationPage.GetTitleView(page);

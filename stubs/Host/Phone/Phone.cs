@@ -397,6 +397,9 @@ namespace Dortevel.Host
             MessagingCenter.Unsubscribe<Page, ActionSheetArguments>(this, Page.ActionSheetSignalName);
             MessagingCenter.Unsubscribe<Page, PromptArguments>(this, Page.PromptSignalName);
             Loop.Stop();
+            // Forget the app's own subscriptions and the current application, so the next phone starts clean.
+            typeof(MessagingCenter).GetMethod("ClearSubscribers", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic)?.Invoke(null, null);
+            Application.ClearCurrent();
             OnDispose?.Invoke();
         }
     }

@@ -250,14 +250,18 @@ namespace Dortevel.Services
 
                     AuthToken = newToken;
 
-                    request.Headers.TryAddWithoutValidation("Authorization",
+                    // A request message can be sent only once, so a copy with the renewed
+                    // Authorization value in place of the old one is sent after a half-second
+                    // pause.
+                    var retry = new HttpRequestMessage(request.Method, request.RequestUri) { Content = request.Content };
+                    foreach (var header in request.Headers.Where(h => h.Key != "Authorization"))
+                        retry.Headers.TryAddWithoutValidation(header.Key, header.Value);
+                    retry.Headers.TryAddWithoutValidation("Authorization",
                     string.Format("Bearer {0}", this.AuthToken));
 
-                    // The same request object is resent after a half-second pause, with the
-                    // renewed Authorization value added to its headers.
                     await Task.Delay(TimeSpan.FromSeconds(.5));
 
-                    return await this.GetResponseAsync(request, tryis++);
+                    return await this.GetResponseAsync(retry, tryis + 1);
                 }
             }
 

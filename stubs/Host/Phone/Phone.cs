@@ -2,7 +2,9 @@
 // screen as text and takes the user's commands.
 //
 // API for the Host's Program and for tests (one phone at a time: Xamarin.Forms keeps static state):
-//   var phone = Phone.Start(() => new App(), dataDir, serverUrl);  // or Phone.Start(dataDir, serverUrl) for Dortevel.App
+//   using var phone = Phone.Start(dataDir, serverUrl);  // Dortevel.App; both optional: a fresh dataDir per test,
+//                                 // serverUrl null = start stubs/Server in-process on a free port
+//   (Phone.Start(() => new SomeApp(), dataDir, registerDevices) hosts any Xamarin.Forms Application)
 //   phone.Screen                  // the current screen text (after the last command settled)
 //   phone.Do("tap 3")             // runs one command, waits until the app is idle, returns what it printed + the screen
 //   phone.App / phone.Loop        // the Application and the UI loop (phone.Loop.Invoke(() => ...) to touch the UI)

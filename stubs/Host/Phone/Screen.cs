@@ -165,7 +165,10 @@ namespace Dortevel.Host
             }
             else if (view is Image || view.GetType().Name.Contains("Image"))
             {
-                return; // plain pictures are not described
+                // A picture: named by its source file (or address), when it has one.
+                var name = Describe(view);
+                if (!insideTap && name != view.GetType().Name) Line("image: " + name);
+                return;
             }
 
             // Other item views (package stand-ins): any view with ItemsSource and ItemTemplate.
@@ -304,7 +307,8 @@ namespace Dortevel.Host
                 foreach (var c in ((IElementController)e).LogicalChildren) Collect(c);
             }
             Collect(view);
-            return Short(string.Join(" | ", parts.Where(p => !string.IsNullOrWhiteSpace(p))));
+            var summary = Short(string.Join(" | ", parts.Where(p => !string.IsNullOrWhiteSpace(p))));
+            return summary.Length > 0 ? summary : "(" + view.GetType().Name + ")";
         }
 
         /// <summary>A view's name for the reader: its AutomationId, else the file name of its image source.</summary>

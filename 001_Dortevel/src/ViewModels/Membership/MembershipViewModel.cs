@@ -61,6 +61,8 @@ namespace Dortevel.ViewModels.Membership
                 "Café del día mediano, todos los días.",
                 "Regalos cada 3 meses.",
             };
+
+            LoadDataAsyncCommand();
         }
 
         /// <summary>
@@ -225,7 +227,6 @@ namespace Dortevel.ViewModels.Membership
             }
             IsLoading = true;
             await SubscribeAsync();
-            IsLoading = false;
         }
 
         private void SetCard(MembershipCardResponse card)
@@ -346,19 +347,24 @@ namespace Dortevel.ViewModels.Membership
             }
 
             await SubscribeAsync();
-            IsLoading = false;
         }
 
+        /// <summary>
+        /// Requests the subscription with the tokenized card; the user counts as a member only when
+        /// the server's subscription info then says so. Clears IsLoading.
+        /// </summary>
         private async Task SubscribeAsync()
         {
             var response = await SessionManager.Instance.RegisterOpenPaySubscription(AppMobileSettings.UserId, _token.Id, _token.Card?.BankName, _token.Card?.Brand, _token.Card?.CardNumber, _token.Card?.Type, AppMobileSettings.OpenPayDeviceSessionId);
+            if (response?.IsSuccess == true)
+                await App.CheckMembershipStatus();
+            IsLoading = false;
             if (response?.IsSuccess != true)
             {
                 await ShowError(response?.ErrorResponse?.Message);
                 return;
             }
 
-            await App.CheckMembershipStatus();
             if (!AppMobileSettings.IsUserMembershipActive)
             {
                 await ShowError(null);

@@ -138,6 +138,7 @@ namespace Dortevel.Host
                     if (!(item.Element is Switch || item.Element is CheckBox || item.Element is SwitchCell)) return "not a switch";
                     item.Tap(); return null;
                 });
+                case "enter": return WithItem(rest, (item, _) => { if (!(item.Element is Entry en)) return "not an entry"; en.SendCompleted(); return null; });
                 case "answer": return Answer(rest);
                 case "back": return Back();
                 case "menu": return Menu();

@@ -156,6 +156,9 @@ namespace Dortevel.Host
                 case ItemsView iv:
                     ItemsView(iv);
                     return;
+                case Xamarin.Forms.Maps.Map map:
+                    foreach (var pin in map.Pins) Line($"pin: {pin.Label} | {pin.Address}");
+                    return;
             }
 
             if (tapAction != null)
@@ -234,7 +237,7 @@ namespace Dortevel.Host
                 if (iv is SelectableItemsView sel && sel.SelectionMode != SelectionMode.None)
                     Line($"- [{Add(view, () => sel.SelectedItem = item)}] item{(Equals(sel.SelectedItem, item) ? " (selected)" : "")}:");
                 else if (iv is Xamarin.Forms.CarouselView cv)
-                    Line($"- item{(Equals(cv.CurrentItem, item) ? " (current)" : "")}:");
+                    Line($"- item {items.IndexOf(item) + 1}/{items.Count}{(cv.Position == items.IndexOf(item) ? " (current)" : "")}:");
                 else
                     Line("- item:");
                 Walk(view, false);

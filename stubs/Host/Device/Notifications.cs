@@ -1,5 +1,5 @@
 // Plain stand-in for the phone: the notification centre (002: PushNotificationService and
-// CustomPushNotificationHandler). "push CATEGORY TITLE | MESSAGE [| EXTRA]" delivers a notification
+// CustomPushNotificationHandler). "push CATEGORY TITLE | MESSAGE [| EXTRA [| ICONNUMBER]]" delivers a notification
 // the way CustomPushNotificationHandler does: it stores the push in AppSettings, keeps it in the
 // centre, and while the app is in the foreground hands a known category to App.ShowMessage.
 using System;
@@ -10,7 +10,7 @@ using Dortevel.Interfaces;
 
 namespace Dortevel.Host
 {
-    sealed class NotificationCentre : IPushNotificationService
+    public sealed class NotificationCentre : IPushNotificationService
     {
         /// <summary>Notifications shown in the phone's notification centre, by id.</summary>
         public static readonly Dictionary<string, string> Delivered = new Dictionary<string, string>();
@@ -29,6 +29,7 @@ namespace Dortevel.Host
             string title = parts[0].Trim();
             string message = parts.Length > 1 ? parts[1].Trim() : "";
             string extra = parts.Length > 2 ? parts[2].Trim() : "";
+            string iconNumber = parts.Length > 3 ? parts[3].Trim() : "";
 
             int lastId = AppSettings.GetIntegerProperty("LastNotificationID");
             int id = lastId == int.MaxValue ? int.MinValue : lastId + 1;
@@ -40,13 +41,13 @@ namespace Dortevel.Host
             AppSettings.SetProperty("PushId", id.ToString());
             AppSettings.SetProperty("PushTitle", title);
             AppSettings.SetProperty("PushMessage", message);
-            AppSettings.SetProperty("PushIconNumber", "");
+            AppSettings.SetProperty("PushIconNumber", iconNumber);
             AppSettings.SetProperty("PushExtra", extra);
             Delivered[id.ToString()] = title + " | " + message;
             Phone.Log($"notification {id}: {title} | {message}");
 
             if (!phone.Asleep && int.TryParse(category, out int number) && Enum.IsDefined(typeof(PushNotificationCategory), number))
-                App.ShowMessage((PushNotificationCategory)number, id.ToString(), title, message, "", extra, true);
+                App.ShowMessage((PushNotificationCategory)number, id.ToString(), title, message, iconNumber, extra, true);
         }
     }
 }

@@ -13,6 +13,7 @@ namespace LanbeLia.Models
         Twitter,
         Microsoft,
         LinkedIn,
-        Apple
+        Apple,
+        Firebase
     }
 }

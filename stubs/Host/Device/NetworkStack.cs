@@ -1,5 +1,5 @@
-// Plain stand-in for the phone: the native HTTP stack (002: HttpClientHandlerImpl). Requests of every
-// HttpClient already go to the server stand-in (see Phone/Network.cs).
+// Plain stand-in for the phone: the native HTTP stack (002: HttpClientHandlerImpl). Each client it
+// hands out sends its requests to the server stand-in (see Phone/Network.cs).
 using System.Net.Http;
 using Dortevel.Interfaces;
 
@@ -7,6 +7,6 @@ namespace Dortevel.Host
 {
     sealed class NetworkStack : IHttpClientHandler
     {
-        public HttpClient GetNative_HttpClient() => new HttpClient();
+        public HttpClient GetNative_HttpClient() => Network.Client();
     }
 }

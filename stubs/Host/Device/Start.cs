@@ -24,7 +24,6 @@ namespace Dortevel.Host
                 serverUrl = server.Address.ToString();
             }
             Network.Server = new Uri(serverUrl);
-            Network.Install();
             try
             {
                 var phone = Start(() => new Dortevel.App(), dataDir, Devices.Register);

@@ -1,13 +1,12 @@
-// Plain stand-in for the phone's network: the app makes its own HttpClients (new HttpClient()), so
-// the Host hooks the process's HTTP stack (the HttpHandlerDiagnosticListener that every
-// HttpClientHandler reports to) and sends each request to the server stand-in over http, keeping
-// the original host name in the Host and X-Original-Host headers so the server can tell the APIs
-// apart. It also counts requests in flight so the screen can wait for them.
+// Plain stand-in for the phone's network: the clients that the phone's network stack hands the app
+// (IHttpClientHandler.GetNative_HttpClient, see Device/NetworkStack.cs) send each request to the
+// server stand-in over http, keeping the original host name in the Host and X-Original-Host headers
+// so the server can tell the APIs apart. It also counts requests in flight so the screen can wait
+// for them.
 using System;
-using System.Collections.Generic;
-using System.Diagnostics;
 using System.Net.Http;
 using System.Threading;
+using System.Threading.Tasks;
 
 namespace Dortevel.Host
 {
@@ -15,7 +14,6 @@ namespace Dortevel.Host
     {
         static int pending;
         static long lastDone;
-        static IDisposable subscription;
 
         /// <summary>The server stand-in's address (http://127.0.0.1:port); null leaves requests alone.</summary>
         public static Uri Server { get; set; }
@@ -23,12 +21,8 @@ namespace Dortevel.Host
         public static int Pending => Volatile.Read(ref pending);
         public static long MsSinceLastDone => Environment.TickCount64 - Interlocked.Read(ref lastDone);
 
-        /// <summary>Hooks the HTTP stack once per process.</summary>
-        public static void Install()
-        {
-            if (subscription == null)
-                subscription = DiagnosticListener.AllListeners.Subscribe(new Watcher());
-        }
+        /// <summary>A client whose requests go to the server stand-in.</summary>
+        public static HttpClient Client() => new HttpClient(new ToServer { InnerHandler = new HttpClientHandler() });
 
         static void Rewrite(HttpRequestMessage request)
         {
@@ -43,32 +37,22 @@ namespace Dortevel.Host
                 Console.Error.WriteLine($"[net] {request.Method} {original}");
         }
 
-        sealed class Watcher : IObserver<DiagnosticListener>, IObserver<KeyValuePair<string, object>>
+        sealed class ToServer : DelegatingHandler
         {
-            public void OnNext(DiagnosticListener listener)
+            protected override async Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken)
             {
-                if (listener.Name == "HttpHandlerDiagnosticListener")
-                    listener.Subscribe(this, (name, a, b) => true);
-            }
-
-            public void OnNext(KeyValuePair<string, object> e)
-            {
-                switch (e.Key)
+                Interlocked.Increment(ref pending);
+                try
                 {
-                    case "System.Net.Http.HttpRequestOut.Start":
-                        Interlocked.Increment(ref pending);
-                        if (e.Value?.GetType().GetProperty("Request")?.GetValue(e.Value) is HttpRequestMessage request)
-                            Rewrite(request);
-                        break;
-                    case "System.Net.Http.HttpRequestOut.Stop":
-                        Interlocked.Exchange(ref lastDone, Environment.TickCount64);
-                        Interlocked.Decrement(ref pending);
-                        break;
+                    Rewrite(request);
+                    return await base.SendAsync(request, cancellationToken);
+                }
+                finally
+                {
+                    Interlocked.Exchange(ref lastDone, Environment.TickCount64);
+                    Interlocked.Decrement(ref pending);
                 }
             }
-
-            public void OnError(Exception error) { }
-            public void OnCompleted() { }
         }
     }
 }

@@ -29,13 +29,14 @@ namespace Dortevel
         }
 
         /// <summary>
-        /// Opens MembershipPage for an active member and MembershipNoActivePage otherwise;
-        /// closeMenu also closes the flyout.
+        /// Reads the membership status from the server, then opens MembershipPage for an active
+        /// member and MembershipNoActivePage otherwise; closeMenu also closes the flyout.
         /// </summary>
         public async void Membership(bool closeMenu)
         {
             if (closeMenu)
                 FlyoutIsPresented = false;
+            await App.CheckMembershipStatus();
             Page page = AppMobileSettings.IsUserMembershipActive ? (Page)new MembershipPage() : new MembershipNoActivePage();
             await Current.Navigation.PushAsync(page);
         }

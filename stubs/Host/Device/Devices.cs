@@ -27,6 +27,7 @@ namespace Dortevel.Host
             NotificationCentre.Delivered.Clear();
             phone.Extra["push"] = rest => NotificationCentre.Push(phone, rest);
             phone.Extra["scan"] = rest => Scanner.Scan(phone, rest);
+            phone.Extra["link"] = Links.Open;
         }
     }
 }

@@ -399,6 +399,8 @@ namespace Dortevel.Host
             MessagingCenter.Unsubscribe<Page, AlertArguments>(this, Page.AlertSignalName);
             MessagingCenter.Unsubscribe<Page, ActionSheetArguments>(this, Page.ActionSheetSignalName);
             MessagingCenter.Unsubscribe<Page, PromptArguments>(this, Page.PromptSignalName);
+            // The popup layer goes with the app: the next phone starts without this one's popups.
+            if (Popups.Top() != null) try { Loop.Invoke(Popups.Clear); } catch { }
             Loop.Stop();
             // Forget the app's own subscriptions and the current application, so the next phone starts clean.
             typeof(MessagingCenter).GetMethod("ClearSubscribers", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic)?.Invoke(null, null);

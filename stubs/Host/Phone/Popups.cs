@@ -22,6 +22,12 @@ namespace Dortevel.Host
             return stack?.Cast<Page>().LastOrDefault();
         }
 
+        /// <summary>Removes every popup (the stand-in's stack is static, so it outlives the app).</summary>
+        public static void Clear()
+        {
+            while (Top() != null) Pop();
+        }
+
         public static void Pop()
         {
             var nav = Navigation();

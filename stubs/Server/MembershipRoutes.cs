@@ -74,11 +74,7 @@ namespace Dortevel.Server
             {
                 if (Auth(ctx, state, out var u) is IResult bad) return bad;
                 var b = await Routes.ReadBody(ctx.Request);
-                var id = b.Str("IdUsuario");
-                if (!string.IsNullOrWhiteSpace(id) && id != u.Id) return Routes.MsError(403, "El usuario no corresponde a la sesión");
-                var tokenId = b.Str("IdToken");
-                if (string.IsNullOrWhiteSpace(tokenId)) return Routes.MsError(422, "Falta el token de la tarjeta");
-                if (string.IsNullOrWhiteSpace(b.Str("DeviceSessionId"))) return Routes.MsError(422, "Falta el identificador de sesión del dispositivo");
+                if (CardBodyError(b, u, "IdToken", out var tokenId) is IResult invalid) return invalid;
                 lock (state)
                 {
                     if (!state.CardTokens.TryGetValue(tokenId, out var t)) return Routes.MsError(422, "El token de la tarjeta no es válido");
@@ -92,11 +88,7 @@ namespace Dortevel.Server
             {
                 if (Auth(ctx, state, out var u) is IResult bad) return bad;
                 var b = await Routes.ReadBody(ctx.Request);
-                var id = b.Str("IdUsuario");
-                if (!string.IsNullOrWhiteSpace(id) && id != u.Id) return Routes.MsError(403, "El usuario no corresponde a la sesión");
-                var tokenId = b.Str("IdToken");
-                if (string.IsNullOrWhiteSpace(tokenId)) return Routes.MsError(422, "Falta el token de la tarjeta");
-                if (string.IsNullOrWhiteSpace(b.Str("DeviceSessionId"))) return Routes.MsError(422, "Falta el identificador de sesión del dispositivo");
+                if (CardBodyError(b, u, "IdToken", out var tokenId) is IResult invalid) return invalid;
                 lock (state)
                 {
                     var known = state.CardTokens.ContainsKey(tokenId) || u.Card?.TokenId == tokenId || u.Card?.CardId == tokenId;
@@ -165,11 +157,7 @@ namespace Dortevel.Server
             {
                 if (Auth(ctx, state, out var u) is IResult bad) return bad;
                 var b = await Routes.ReadBody(ctx.Request);
-                var id = b.Str("IdUsuario");
-                if (!string.IsNullOrWhiteSpace(id) && id != u.Id) return Routes.MsError(403, "El usuario no corresponde a la sesión");
-                var tokenId = b.Str("IdCard");
-                if (string.IsNullOrWhiteSpace(tokenId)) return Routes.MsError(422, "Falta el token de la tarjeta");
-                if (string.IsNullOrWhiteSpace(b.Str("DeviceSessionId"))) return Routes.MsError(422, "Falta el identificador de sesión del dispositivo");
+                if (CardBodyError(b, u, "IdCard", out var tokenId) is IResult invalid) return invalid;
                 lock (state)
                 {
                     if (state.CardTokens.TryGetValue(tokenId, out var t))
@@ -227,6 +215,20 @@ namespace Dortevel.Server
             if (string.IsNullOrEmpty(token)) return Routes.MsError(401, "Falta el token de sesión");
             u = state.UserFromToken(token);
             return u == null ? Routes.MsError(401, "La sesión no es válida o ya venció") : null;
+        }
+
+        /// <summary>
+        /// What the card calls check in the body: the user named is the session's, and the card
+        /// token (in tokenField) and the device session id are given.
+        /// </summary>
+        private static IResult CardBodyError(Body b, User u, string tokenField, out string tokenId)
+        {
+            tokenId = b.Str(tokenField);
+            var id = b.Str("IdUsuario");
+            if (!string.IsNullOrWhiteSpace(id) && id != u.Id) return Routes.MsError(403, "El usuario no corresponde a la sesión");
+            if (string.IsNullOrWhiteSpace(tokenId)) return Routes.MsError(422, "Falta el token de la tarjeta");
+            if (string.IsNullOrWhiteSpace(b.Str("DeviceSessionId"))) return Routes.MsError(422, "Falta el identificador de sesión del dispositivo");
+            return null;
         }
 
         private static SavedCard CardFromToken(CardToken t, string deviceSessionId) => new SavedCard

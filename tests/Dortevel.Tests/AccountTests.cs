@@ -13,8 +13,6 @@ namespace Dortevel.Tests
         const string Demo = "demo@dortevel.example";
 
         string Type(string field, string text) => Do("type " + Number(field) + " " + text);
-        string Tap(string text) => Do("tap " + Number(text));
-
         static string Alert(string screen)
         {
             var at = screen.IndexOf("-- alert:");
@@ -181,7 +179,7 @@ namespace Dortevel.Tests
             Assert.Contains("== (RecoverAccountPage)", Tap("RECUPERA TU CUENTA"));
             Type("CORREO ELECTRÓNICO", Demo);
             Tap("ENVIAR");
-            Do("tap " + Number("OK"));
+            Tap("OK");
             Assert.Contains("== (CodeChangePasswordPage)", Tap("Escribe el código"));
 
             var code = Phone.Server.State.Mails.Last(m => m.To == Demo).Code;

@@ -21,7 +21,7 @@ namespace Dortevel.Tests
         protected Phone StartAtLogin()
         {
             Start();
-            Do("tap " + Number("bt_close_icon"));
+            Tap("bt_close_icon");
             return Phone;
         }
 
@@ -31,10 +31,16 @@ namespace Dortevel.Tests
             StartAtLogin();
             Do("type " + Number("CORREO ELECTRÓNICO") + " " + email);
             Do("type " + Number("CONTRASEÑA)") + " " + password);
-            return Do("tap " + Number("INICIA SESIÓN"));
+            return Tap("INICIA SESIÓN");
         }
 
         protected string Do(string command) => Phone.Do(command);
+
+        /// <summary>Taps the first interactive line that contains the text.</summary>
+        protected string Tap(string text) => Do("tap " + Number(text));
+
+        /// <summary>Runs an app call on the UI loop and waits for its result.</summary>
+        protected T Run<T>(Func<Task<T>> call) => Phone.Loop.Invoke(call).GetAwaiter().GetResult();
 
         /// <summary>The number of the first interactive line that contains the text.</summary>
         protected int Number(string text, string screen = null)

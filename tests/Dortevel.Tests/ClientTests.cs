@@ -11,8 +11,6 @@ namespace Dortevel.Tests
     /// </summary>
     public class ClientTests : AppTest
     {
-        T Run<T>(Func<Task<T>> call) => Phone.Loop.Invoke(call).GetAwaiter().GetResult();
-
         [Fact]
         public void OldClientSendsQuotesInsideItsSingleQuotedLiterals()
         {

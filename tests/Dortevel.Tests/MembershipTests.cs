@@ -21,14 +21,14 @@ namespace Dortevel.Tests
             if (paidMonths > 0)
                 State.MarkPaid(Email, paidMonths);
             Do("menu");
-            return Do("tap " + Number("Membresía"));
+            return Tap("Membresía");
         }
 
         /// <summary>From the non-member page: ACTIVAR, accept the terms, ACTIVAR, fill in the card.</summary>
         private void FillCard(string number)
         {
-            Do("tap " + Number("ACTIVAR"));
-            Do("tap " + Number("image unselected"));
+            Tap("ACTIVAR");
+            Tap("image unselected");
             Assert.Contains("(MembershipPayPage)", Do("tap " + Last("button: ACTIVAR")));
             Do("type " + Number("Nombre del titular") + " Daniela Ortega");
             Do("type " + Number("Número de tarjeta") + " " + number);
@@ -54,13 +54,13 @@ namespace Dortevel.Tests
         {
             OpenMembership();
             Assert.Contains("(MembershipNoActivePage)", Phone.Screen);
-            Assert.Contains("(MembershipActivatePopupPage)", Do("tap " + Number("ACTIVAR")));
+            Assert.Contains("(MembershipActivatePopupPage)", Tap("ACTIVAR"));
 
             Assert.Contains("Debes aceptar los términos y condiciones", Do("tap " + Last("button: ACTIVAR")));
             Do("answer Ok");
 
-            Assert.Contains("(MembershipTermsAndConditionsPage)", Do("tap " + Number("link: TÉRMINOS Y CONDICIONES")));
-            Assert.Contains("(MembershipActivatePopupPage)", Do("tap " + Number("backicon")));
+            Assert.Contains("(MembershipTermsAndConditionsPage)", Tap("link: TÉRMINOS Y CONDICIONES"));
+            Assert.Contains("(MembershipActivatePopupPage)", Tap("backicon"));
         }
 
         [Fact]
@@ -68,12 +68,12 @@ namespace Dortevel.Tests
         {
             OpenMembership();
             FillCard("4111111111111112");
-            Assert.Contains("No se pudo validar tu tarjeta", Do("tap " + Number("ACEPTAR")));
+            Assert.Contains("No se pudo validar tu tarjeta", Tap("ACEPTAR"));
             Do("answer Ok");
             Assert.Empty(State.FindUser(Email).DeclinedCharges);
 
             Do("type " + Number("Número de tarjeta") + " 4111111111111111");
-            var screen = Do("tap " + Number("ACEPTAR"));
+            var screen = Tap("ACEPTAR");
             Assert.Contains("La tarjeta fue declinada por el banco", screen);
             Assert.Contains("(MembershipPayPage)", screen);
             Assert.NotEmpty(State.FindUser(Email).DeclinedCharges);
@@ -87,11 +87,11 @@ namespace Dortevel.Tests
             OpenMembership();
             State.MarkPaid(Email, 1);
             FillCard("4111111111111111");
-            Assert.Contains("¡Tu membresía está activa!", Do("tap " + Number("ACEPTAR")));
+            Assert.Contains("¡Tu membresía está activa!", Tap("ACEPTAR"));
             Assert.Contains("(MembershipPage)", Do("answer Ok"));
             Assert.True(AppMobileSettings.IsUserMembershipActive);
 
-            var screen = Do("tap " + Number("MÉTODO DE PAGO"));
+            var screen = Tap("MÉTODO DE PAGO");
             Assert.Contains("image visa | **** **** **** 1111", screen);
         }
 
@@ -102,7 +102,7 @@ namespace Dortevel.Tests
             FillCard("4111111111111111");
             Assert.Contains("No se pudo verificar el pago con tu banco", Do("link dortevelrico://3dsecurecallback?id=tr0001"));
             Do("answer Ok");
-            Do("tap " + Number("ACEPTAR"));
+            Tap("ACEPTAR");
             Do("answer Ok");
 
             State.MarkPaid(Email, 1);
@@ -118,7 +118,7 @@ namespace Dortevel.Tests
             Assert.Contains("Meses de membresía: 3", screen);
             Assert.Contains("Próximo cobro membresía: ", screen);
 
-            screen = Do("tap " + Number("REGALOS"));
+            screen = Tap("REGALOS");
             Assert.Contains("(MembershipGiftsPopupPage)", screen);
             Assert.Contains("12 MESES:", screen);
         }
@@ -127,18 +127,18 @@ namespace Dortevel.Tests
         public void AMemberChangesTheCardWhichThePaymentMethodShowsWithAHiddenNumber()
         {
             OpenMembership(1);
-            var screen = Do("tap " + Number("MÉTODO DE PAGO"));
+            var screen = Tap("MÉTODO DE PAGO");
             Assert.Contains("(MembershipMetodoDePagoPage)", screen);
             Assert.Contains("Próximo cobro membresia:", screen);
 
             Assert.Contains("(MembershipEditMetodoPage)", Do("tap 7"));
-            Assert.Contains("(MembershipPayPage)", Do("tap " + Number("Actualizar método de pago")));
+            Assert.Contains("(MembershipPayPage)", Tap("Actualizar método de pago"));
             Do("type " + Number("Nombre del titular") + " Daniela Ortega");
             Do("type " + Number("Número de tarjeta") + " 5555555555554444");
             Do("type " + Number("(MM)") + " 11");
             Do("type " + Number("(AA)") + " " + (DateTime.Now.Year + 2) % 100);
             Do("type " + Number("(CVV)") + " 321");
-            Assert.Contains("Tu método de pago fue actualizado", Do("tap " + Number("ACEPTAR")));
+            Assert.Contains("Tu método de pago fue actualizado", Tap("ACEPTAR"));
 
             screen = Do("answer Ok");
             Assert.Contains("(MembershipEditMetodoPage)", screen);
@@ -153,7 +153,7 @@ namespace Dortevel.Tests
         public void CancelingKeepsTheMembershipToThePeriodEndAndHidesTheCancelButton()
         {
             OpenMembership(1);
-            Assert.Contains("(MembershipCancelPopupPage)", Do("tap " + Number("CANCELAR MEMBRESÍA")));
+            Assert.Contains("(MembershipCancelPopupPage)", Tap("CANCELAR MEMBRESÍA"));
             Assert.Contains("Tu membresía fue cancelada. Seguirá activa hasta el", Do("tap " + Last("CANCELAR MEMBRESÍA")));
 
             var screen = Do("answer Ok");

@@ -32,17 +32,17 @@ namespace Dortevel.Tests
             Assert.Contains("(StarOptions123Page)", screen);
             Assert.Contains("MAL", screen);
 
-            Assert.Contains("Falta seleccionar una categoria", Do("tap " + Number("ENVIAR")));
+            Assert.Contains("Falta seleccionar una categoria", Tap("ENVIAR"));
             Do("answer Ok");
-            Do("tap " + Number("Servicio"));
-            Do("tap " + Number("Trato del personal"));
-            Assert.Contains("(NpsFinalPage)", Do("tap " + Number("ENVIAR")));
+            Tap("Servicio");
+            Tap("Trato del personal");
+            Assert.Contains("(NpsFinalPage)", Tap("ENVIAR"));
 
             var score = Answered();
             Assert.Equal(2, score.Value);
             Assert.Equal(new[] { 12 }, score.Options.Select(o => o.OptionId));
 
-            Assert.Contains("(PromotionsPage)", Do("tap " + Number("VER PROMOCIONES")));
+            Assert.Contains("(PromotionsPage)", Tap("VER PROMOCIONES"));
             Assert.DoesNotContain("(NpsStartPage)", Do("resume"));
         }
 
@@ -51,13 +51,13 @@ namespace Dortevel.Tests
         {
             OpenSurvey();
             Do("tap 3");
-            Do("tap " + Number("Producto"));
-            Do("tap " + Number("Otro"));
-            Assert.Contains("Falta la descripción de otro", Do("tap " + Number("ENVIAR")));
+            Tap("Producto");
+            Tap("Otro");
+            Assert.Contains("Falta la descripción de otro", Tap("ENVIAR"));
             Do("answer Ok");
 
             Do("type " + Number("editor:") + " La leche estaba cortada");
-            Assert.Contains("(NpsFinalPage)", Do("tap " + Number("ENVIAR")));
+            Assert.Contains("(NpsFinalPage)", Tap("ENVIAR"));
             var option = Assert.Single(Answered().Options);
             Assert.Equal((23, "La leche estaba cortada"), option);
         }
@@ -70,10 +70,10 @@ namespace Dortevel.Tests
             Assert.Contains("(StarOptions45Page)", screen);
             Assert.Contains("BIEN", screen);
 
-            Assert.Contains("Escribe tu opinión sobre tu experiencia", Do("tap " + Number("ENVIAR")));
+            Assert.Contains("Escribe tu opinión sobre tu experiencia", Tap("ENVIAR"));
             Do("answer Ok");
             Do("type " + Number("editor:") + " Muy buen café");
-            screen = Do("tap " + Number("ENVIAR"));
+            screen = Tap("ENVIAR");
             Assert.Contains("(NpsFinalPage)", screen);
 
             var score = Answered();

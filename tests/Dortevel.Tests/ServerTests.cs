@@ -6,8 +6,6 @@ namespace Dortevel.Tests
     /// <summary>The server stand-in's account rules, through the app's own client.</summary>
     public class ServerTests : AppTest
     {
-        T Run<T>(Func<Task<T>> call) => Phone.Loop.Invoke(call).GetAwaiter().GetResult();
-
         [Fact]
         public void ARegisteredUserSignsInAndASecondRegisterWithTheSameEmailIsRefused()
         {

@@ -11,7 +11,7 @@ namespace Dortevel.Tests
             var screen = Start().Screen;
             Assert.Contains("(WalkthroughMainPage)", screen);
 
-            screen = Do("tap " + Number("bt_close_icon"));
+            screen = Tap("bt_close_icon");
             Assert.Contains("(LoginPage)", screen);
             Assert.Contains("entry: \"\" (CORREO ELECTRÓNICO)", screen);
             Assert.Contains("button: INICIA SESIÓN", screen);

@@ -11,8 +11,6 @@ namespace Dortevel.Tests
     {
         const string Demo = "demo@dortevel.example";
 
-        string Tab(string label) => Do("tap " + Number(label));
-
         /// <summary>The number of the list item whose rows include the text.</summary>
         int Item(string text)
         {
@@ -36,24 +34,24 @@ namespace Dortevel.Tests
         {
             SignIn();
 
-            var screen = Tab("MIS COMPRAS");
+            var screen = Tap("MIS COMPRAS");
             Assert.Contains("(MyShoppingPage)", screen);
             Assert.Contains("tab_shoping_selected | MIS COMPRAS", screen);
 
-            screen = Tab("PROMOCIONES");
+            screen = Tap("PROMOCIONES");
             Assert.Contains("(PromotionsPage)", screen);
             Assert.Contains("tab_promotions_selected | PROMOCIONES", screen);
             Assert.DoesNotContain("tab_shoping_selected", screen);
 
-            screen = Tab("TIENDAS");
+            screen = Tap("TIENDAS");
             Assert.Contains("(StoresPage)", screen);
             Assert.Contains("tab_stores_selected | TIENDAS", screen);
 
-            screen = Tab("MI NIVEL");
+            screen = Tap("MI NIVEL");
             Assert.Contains("(MiDortevelPage)", screen);
             Assert.Contains("tab_midortevel_selected | MI NIVEL", screen);
 
-            screen = Tab("INICIO");
+            screen = Tap("INICIO");
             Assert.Contains("(HomePage)", screen);
             Assert.Contains("tab_card_selected | INICIO", screen);
             Assert.DoesNotContain("tab_midortevel_selected", screen);
@@ -63,14 +61,14 @@ namespace Dortevel.Tests
         public void AGuestsTabBarHidesMyShoppingAndMyLevel()
         {
             StartAtLogin();
-            var screen = Do("tap " + Number("ENTRA COMO INVITADO"));
+            var screen = Tap("ENTRA COMO INVITADO");
 
             Assert.Contains("(HomePage)", screen);
             Assert.Contains("tab_card_selected | INICIO", screen);
             Assert.DoesNotContain("MIS COMPRAS", screen);
             Assert.DoesNotContain("MI NIVEL", screen);
 
-            screen = Tab("TIENDAS");
+            screen = Tap("TIENDAS");
             Assert.Contains("(StoresPage)", screen);
             Assert.Contains("tab_stores_selected | TIENDAS", screen);
             Assert.DoesNotContain("MIS COMPRAS", screen);
@@ -89,7 +87,7 @@ namespace Dortevel.Tests
             Assert.True(roma > 0 && roma < condesa && condesa < polanco, screen);
             Assert.Contains("3.4 km", screen);
 
-            screen = Do("tap " + Number("promo_pan_home"));
+            screen = Tap("promo_pan_home");
             Assert.Contains("(PromotionDetailsPage)", screen);
             Assert.Contains("promo_pan_detalle", screen);
 
@@ -139,7 +137,7 @@ namespace Dortevel.Tests
             SignIn();
             Phone.Server.State.AddPurchase(Demo, "3", "Té chai", 9, askForScore: false);
 
-            var screen = Tab("MIS COMPRAS");
+            var screen = Tap("MIS COMPRAS");
 
             Assert.Equal(7, Rows(screen));
             Assert.True(screen.IndexOf("Té chai") < screen.IndexOf("Café americano grande"), screen);
@@ -150,20 +148,20 @@ namespace Dortevel.Tests
         public void PromotionsCarouselStepsBothWaysAroundAndFoldsItsDetails()
         {
             SignIn();
-            var screen = Tab("PROMOCIONES");
+            var screen = Tap("PROMOCIONES");
             Assert.Contains("- item 1/2 (current):\nimage: promo_americano", screen);
             Assert.Contains("promo_americano_detalle", screen);
 
-            screen = Do("tap " + Number("right_arrow_icon"));
+            screen = Tap("right_arrow_icon");
             Assert.Contains("- item 2/2 (current):\nimage: promo_pan", screen);
-            screen = Do("tap " + Number("right_arrow_icon"));
+            screen = Tap("right_arrow_icon");
             Assert.Contains("- item 1/2 (current):\nimage: promo_americano", screen);
-            screen = Do("tap " + Number("left_arrow_icon"));
+            screen = Tap("left_arrow_icon");
             Assert.Contains("- item 2/2 (current):\nimage: promo_pan", screen);
 
-            screen = Do("tap " + Number("up_arrow_icon"));
+            screen = Tap("up_arrow_icon");
             Assert.DoesNotContain("promo_pan_detalle", screen);
-            screen = Do("tap " + Number("chevron_below_blue"));
+            screen = Tap("chevron_below_blue");
             Assert.Contains("- item 2/2 (current):\nimage: promo_pan_detalle", screen);
         }
 
@@ -171,7 +169,7 @@ namespace Dortevel.Tests
         public void StoreSearchKeepsPinsMatchingNameOrAddressWithoutCaseOrAccents()
         {
             SignIn();
-            var screen = Tab("TIENDAS");
+            var screen = Tap("TIENDAS");
             Assert.Equal(3, Regex.Matches(screen, "^pin: ", RegexOptions.Multiline).Count);
             int search = Number("BUSCAR TU TIENDA");
 
@@ -189,7 +187,7 @@ namespace Dortevel.Tests
             screen = Do($"enter {search}");
             Assert.DoesNotContain("pin: ", screen);
 
-            screen = Do("tap " + Number("bt_close_icon"));
+            screen = Tap("bt_close_icon");
             Assert.Contains("entry: \"\" (BUSCAR TU TIENDA)", screen);
             Assert.Equal(3, Regex.Matches(screen, "^pin: ", RegexOptions.Multiline).Count);
         }
@@ -198,23 +196,23 @@ namespace Dortevel.Tests
         public void MyLevelShowsTheLevelItsProgressAndTheBenefitsPopups()
         {
             SignIn();
-            var screen = Tab("MI NIVEL");
+            var screen = Tap("MI NIVEL");
             Assert.Contains("image: level2_main_image", screen);
             Assert.Contains("6/5", screen);
             Assert.Contains("Te faltan 0 visitas para mantener tu nivel.", screen);
 
-            screen = Do("tap " + Number("VER MIS BENEFICIOS"));
+            screen = Tap("VER MIS BENEFICIOS");
             Assert.Contains("-- popup (MiDortevel4BenefitsPopupPage)", screen);
-            screen = Do("tap " + Number("CERRAR"));
+            screen = Tap("CERRAR");
             Assert.DoesNotContain("-- popup", screen);
 
-            screen = Do("tap " + Number("level3_main_image"));
+            screen = Tap("level3_main_image");
             Assert.Contains("6/10", screen);
             Assert.Contains("Te faltan 4 visitas para subir de nivel.", screen);
 
-            screen = Do("tap " + Number("VER BENEFICIOS MERO MERO"));
+            screen = Tap("VER BENEFICIOS MERO MERO");
             Assert.Contains("-- popup (MiDortevelNext1BenefitsPopupPage)", screen);
-            screen = Do("tap " + Number("CERRAR"));
+            screen = Tap("CERRAR");
             Assert.DoesNotContain("-- popup", screen);
         }
 
@@ -226,11 +224,11 @@ namespace Dortevel.Tests
             for (int i = 0; i < 3; i++)
                 Phone.Server.State.AddPurchase("encuesta@dortevel.example", "1", "Espresso", 5, askForScore: false);
 
-            var screen = Tab("MI NIVEL");
+            var screen = Tap("MI NIVEL");
             Assert.Contains("image: level1_main_image", screen);
             Assert.DoesNotContain("4/5", screen);
 
-            screen = Do("tap " + Number("level2_main_image"));
+            screen = Tap("level2_main_image");
             Assert.Contains("4/5", screen);
             Assert.Contains("Te falta 1 visita para subir de nivel.", screen);
             Assert.Contains("VER BENEFICIOS COMPA", screen);
@@ -248,10 +246,10 @@ namespace Dortevel.Tests
             Assert.Contains("-- popup (LevelChangePopupPage)", screen);
             Assert.Contains("image: incondicinal_next_logo", screen);
 
-            screen = Do("tap " + Number("CERRAR"));
+            screen = Tap("CERRAR");
             Assert.DoesNotContain("-- popup", screen);
 
-            screen = Tab("MI NIVEL");
+            screen = Tap("MI NIVEL");
             Assert.Contains("image: level3_main_image", screen);
             Assert.Contains("10/10", screen);
             Assert.Contains("Te faltan 0 visitas para mantener tu nivel.", screen);
@@ -264,15 +262,15 @@ namespace Dortevel.Tests
             // The account is gone on the server, so its token no longer names a user: /miNivel answers 401.
             Phone.Server.State.DeleteUser(Phone.Server.State.FindUser(Demo));
 
-            var screen = Tab("MI NIVEL");
+            var screen = Tap("MI NIVEL");
             Assert.Contains("image: level1_main_image", screen);
             Assert.DoesNotContain("/5", screen);
 
-            screen = Do("tap " + Number("level2_main_image"));
+            screen = Tap("level2_main_image");
             Assert.Contains("0/5", screen);
             Assert.Contains("Te faltan 5 visitas para subir de nivel.", screen);
 
-            screen = Do("tap " + Number("VER MIS BENEFICIOS"));
+            screen = Tap("VER MIS BENEFICIOS");
             Assert.Contains("-- popup (MiDortevel1BenefitsPopupPage)", screen);
         }
     }

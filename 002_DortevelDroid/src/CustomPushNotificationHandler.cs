@@ -17,6 +17,7 @@ using Android.Net;
 using Dortevel.Helpers;
 using Dortevel.Droid.Helpers;
 using Dortevel.Enums;
+using Helper = Dortevel.Droid.Helpers.Helper;
 
 namespace Dortevel.Droid
 {

@@ -13,6 +13,9 @@ using Xamarin.Forms.Platform.Android;
 
 using AWL = Dortevel.Effects.AdjustWidthLabelEffect;
 
+[assembly: Xamarin.Forms.ResolutionGroupName("Dortevel")]
+[assembly: Xamarin.Forms.ExportEffect(typeof(Dortevel.Droid.Effects.AdjustWidthLabelEffect), "AdjustWidthLabelEffect")]
+
 namespace Dortevel.Droid.Effects
 {
     public class AdjustWidthLabelEffect : PlatformEffect
@@ -36,10 +39,10 @@ namespace Dortevel.Droid.Effects
                     var unit = ComplexUnitType.Sp;
                     switch (_effect.UnitFontSize)
                     {
-                        case Dortevel.Effects.Unit.DP:
+                        case Dortevel.Effects.Unit.Dip:
                             unit = ComplexUnitType.Dip;
                             break;
-                        case Dortevel.Effects.Unit.PX:
+                        case Dortevel.Effects.Unit.Px:
                             unit = ComplexUnitType.Px;
                             break;
                     }

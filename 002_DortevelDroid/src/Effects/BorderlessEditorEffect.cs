@@ -1,5 +1,7 @@
 using Android.Graphics;
 
+[assembly: Xamarin.Forms.ExportEffect(typeof(Dortevel.Droid.Effects.BorderlessEditorEffect), "BorderlessEditorEffect")]
+
 namespace Dortevel.Droid.Effects
 {
     public class BorderlessEditorEffect : Xamarin.Forms.Platform.Android.PlatformEffect

@@ -1,6 +1,8 @@
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: Xamarin.Forms.ExportEffect(typeof(Dortevel.Droid.Effects.BorderlessEntryEffect), "BorderlessEntryEffect")]
+
 namespace Dortevel.Droid.Effects
 {
     public class BorderlessEntryEffect : PlatformEffect

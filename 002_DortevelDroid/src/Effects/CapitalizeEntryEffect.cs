@@ -3,6 +3,8 @@ using Android.Widget;
 using System.Collections.Generic;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: Xamarin.Forms.ExportEffect(typeof(Dortevel.Droid.Effects.CapitalizeEntryEffect), "CapitalizeEntryEffect")]
+
 namespace Dortevel.Droid.Effects
 {
     public class CapitalizeEntryEffect : PlatformEffect

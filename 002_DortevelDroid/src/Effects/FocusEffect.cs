@@ -2,6 +2,8 @@ using System;
 using Xamarin.Forms.Platform.Android;
 using Xamarin.Forms;
 
+[assembly: Xamarin.Forms.ExportEffect(typeof(Dortevel.Droid.Effects.FocusEffect), "FocusEffect")]
+
 namespace Dortevel.Droid.Effects
 {
     public class FocusEffect : PlatformEffect

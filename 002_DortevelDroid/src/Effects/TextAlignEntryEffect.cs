@@ -5,6 +5,8 @@ using Xamarin.Forms.Platform.Android;
 using Android.Views;
 using Dortevel.Effects;
 
+[assembly: Xamarin.Forms.ExportEffect(typeof(Dortevel.Droid.Effects.TextAlignEntryEffect), "TextAlignEntryEffect")]
+
 namespace Dortevel.Droid.Effects
 {
     public class TextAlignEntryEffect : PlatformEffect

@@ -4,6 +4,7 @@ using Xamarin.Forms;
 using Xamarin.Forms.Internals;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: ExportRenderer(typeof(TabBarFrame), typeof(TabBarFrameRenderer))]
 namespace Dortevel.Droid.Renderers
 {
     public class TabBarFrameRenderer : Xamarin.Forms.Platform.Android.AppCompat.FrameRenderer

@@ -1,5 +1,4 @@
 using Android.Gms.Common.Apis;
-using Dortevel.Models;
 using Firebase.Database;
 using Newtonsoft.Json;
 using Xamarin.Essentials;
@@ -9,7 +8,6 @@ using System;
 using System.Collections.Generic;
 using Xamarin.Forms;
 using System.Threading.Tasks;
-using Dortevel.Core.Localization;
 
 [assembly: Xamarin.Forms.Dependency(typeof(Dortevel.Droid.Services.DBFirebaseManagerImpl))]
 

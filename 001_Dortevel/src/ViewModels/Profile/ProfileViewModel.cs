@@ -817,7 +817,7 @@ namespace Dortevel.ViewModels.Profile
             {
                 // Only the web and e-mail actions check connectivity first. The phone actions
                 // below do not.
-                Email.ComposeAsync("", "Dortevel", "support@shop.example");
+                DependencyService.Get<IUserTools>().SendEmail(new List<string> { "support@shop.example" }, null,  "", "Dortevel", null);
             });
         }
 

@@ -31,12 +31,13 @@ namespace Dortevel
 
         /// <summary>
         /// Reads the user's level from the server and shows it in the new-level popup; when the
-        /// level can't be read, the stored one is shown.
+        /// level can't be read, the stored one is shown. MI NIVEL reloads when it appears next.
         /// </summary>
         public static async void ShowNewLevelPopPup()
         {
             try
             {
+                AppMobileSettings.SetSecureProperty("reloadmidorteveldata", true);
                 var response = await SessionManager.Instance.MyLevel();
                 if (response?.IsSuccess == true)
                     Helper.SetLevelToLocalStringFromServerId(response.SuccessResponse?.NivelActual);

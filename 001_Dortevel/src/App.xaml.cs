@@ -1,4 +1,4 @@
-namespace Dortevel
+﻿namespace Dortevel
 {
     using Dortevel.Enums;
     using Dortevel.Helpers;
@@ -682,6 +682,7 @@ namespace Dortevel
         {
             if (loginResponse?.IsSuccess == true)
             {
+                AppMobileSettings.UserEmail = AuthFirebaseManager.Instance.CurrentUserEmail;
                 AppMobileSettings.UserId = loginResponse.SuccessResponse?.Id;
                 AppMobileSettings.VirtualCardNumber = loginResponse.SuccessResponse?.Tarjeta;
                 SessionManager.Instance.SetTokenValue(loginResponse.SuccessResponse?.Token);
@@ -731,9 +732,9 @@ namespace Dortevel
                     Application.Current.MainPage = new AppShell();
                 if (AppMobileSettings.IsLogin || AppMobileSettings.IsGuestUser)
                 {
-                    // A stored session missing an email or user id is treated as broken and signed
-                    // out instead of opening home.
-                    if (string.IsNullOrEmpty(AppMobileSettings.UserEmail) || string.IsNullOrEmpty(AppMobileSettings.UserId))
+                    // A stored member session missing an email or user id is treated as broken and
+                    // signed out instead of opening home.
+                    if (AppMobileSettings.IsLogin && (string.IsNullOrEmpty(AppMobileSettings.UserEmail) || string.IsNullOrEmpty(AppMobileSettings.UserId)))
                     {
                         await LogOut();
                         return;

@@ -114,6 +114,9 @@ namespace Dortevel.Tests
 
             WithSignInAccount(Demo, "Daniela Ortega", () => AssertMemberHome(Tap("FACEBOOK")));
             Assert.True(Phone.Loop.Invoke(() => AppMobileSettings.IsFacebookLoginIn));
+
+            // The session is kept on the next start.
+            AssertMemberHome(Start().Screen);
         }
 
         [Fact]
@@ -121,6 +124,11 @@ namespace Dortevel.Tests
         {
             StartAtLogin();
             var screen = Tap("ENTRA COMO INVITADO");
+            Assert.Contains("== (HomePage)", screen);
+            Assert.DoesNotContain("MIS COMPRAS", screen);
+
+            // The guest stays a guest on the next start.
+            screen = Start().Screen;
             Assert.Contains("== (HomePage)", screen);
             Assert.DoesNotContain("MIS COMPRAS", screen);
 
@@ -259,16 +267,13 @@ namespace Dortevel.Tests
         }
 
         [Fact]
-        public void CardPageSalirSignsOut()
+        public void MiTarjetaOpensTheCardPage()
         {
             SignIn();
             Do("menu");
             var screen = Tap("Mi tarjeta");
             Assert.Contains("== (CardPage)", screen);
             Assert.Contains("TARJETA", screen);
-
-            Assert.Contains("== (LoginPage)", Tap("Salir"));
-            Assert.False(Phone.Loop.Invoke(() => AppMobileSettings.IsLogin));
         }
 
         [Fact]

@@ -44,13 +44,14 @@ namespace Dortevel.Tests
             }
             Assert.Empty(NotificationCentre.Delivered);
             Assert.Equal(3, Phone.Loop.Invoke(() => AppSettings.GetIntegerProperty("IconNotificationBadge")));
+            Assert.Contains("news (3)", Phone.Screen);
         }
 
         [Fact]
-        public void ANotificationWithoutMessageIsIgnored()
+        public void ANotificationWithoutTitleAndMessageIsIgnored()
         {
             SignIn();
-            var screen = Do("push 14 Aviso | | | 7");
+            var screen = Do("push 14 | | | 7");
 
             Assert.Contains("(HomePage)", screen);
             Assert.Single(NotificationCentre.Delivered);

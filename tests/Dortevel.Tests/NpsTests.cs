@@ -92,6 +92,9 @@ namespace Dortevel.Tests
 
             Assert.Equal(0, Answered().Value);
             Assert.Contains("(HomePage)", Do("resume"));
+
+            State.AddPurchase(Email, "2", "Latte", 10);
+            Assert.Contains("(NpsStartPage)", Do("resume"));
         }
 
         [Fact]

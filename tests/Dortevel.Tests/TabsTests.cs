@@ -238,6 +238,7 @@ namespace Dortevel.Tests
         public void ANewLevelPushShowsTheLevelReachedFromTheVisits()
         {
             SignIn();
+            Assert.Contains("6/5", Tap("MI NIVEL"));
             for (int i = 0; i < 4; i++)
                 Phone.Server.State.AddPurchase(Demo, "2", "Latte", 10, askForScore: false);
 
@@ -249,6 +250,7 @@ namespace Dortevel.Tests
             screen = Tap("CERRAR");
             Assert.DoesNotContain("-- popup", screen);
 
+            Thread.Sleep(5000);   // MI NIVEL loads at most once in five seconds
             screen = Tap("MI NIVEL");
             Assert.Contains("image: level3_main_image", screen);
             Assert.Contains("10/10", screen);

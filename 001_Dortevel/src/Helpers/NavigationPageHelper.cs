@@ -1016,7 +1016,7 @@ namespace Dortevel.Helpers
 			}
 		}
 		/// <summary>
-		/// The badge is left alone while the notifications list is on top. If no host is found or
+		/// The badge is left alone while the notifications list is on top. If no page is found or
 		/// the top page is not a BasePage, currentPage is null and the update is dropped by the
 		/// inner catch.
 		/// </summary>
@@ -1046,8 +1046,9 @@ namespace Dortevel.Helpers
 		}
 
 		/// <summary>
-		/// Returns the top page of the first host's Detail navigation, cast to T. It returns null
-		/// when that page is not a T. It stops at the first host even when the cast fails.
+		/// Returns the top page of the first host's Detail navigation, cast to T, or else the
+		/// Shell's current page. It returns null when that page is not a T. It stops at the first
+		/// host even when the cast fails.
 		/// </summary>
 		T GetNavigationCurrentPage<T>() where T : BasePage
 		{
@@ -1087,6 +1088,7 @@ namespace Dortevel.Helpers
 			{
 
 			}
+			page = page ?? Shell.Current?.CurrentPage as T;
 			return page;
 		}
 	}

@@ -48,7 +48,7 @@ namespace Dortevel.Views
         /// <summary>
         /// Drives the visibility of the "Salir" exit button.
         /// </summary>
-        public bool ShowLogout => App.TabSelected == Tabs.Card;
+        public bool ShowLogout => App.TabSelected == Tabs.Settings;
 
         private void Button_Clicked(object sender, System.EventArgs e)
         {

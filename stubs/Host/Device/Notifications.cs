@@ -30,6 +30,8 @@ namespace Dortevel.Host
             string message = parts.Length > 1 ? parts[1].Trim() : "";
             string extra = parts.Length > 2 ? parts[2].Trim() : "";
             string iconNumber = parts.Length > 3 ? parts[3].Trim() : "";
+            // As 002 does: a lone title becomes the message, and the app's label the title.
+            if (message.Length == 0) (title, message) = (Xamarin.Essentials.AppInfo.Name, title);
 
             int lastId = AppSettings.GetIntegerProperty("LastNotificationID");
             int id = lastId == int.MaxValue ? int.MinValue : lastId + 1;

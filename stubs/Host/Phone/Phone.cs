@@ -350,8 +350,11 @@ namespace Dortevel.Host
             if (main == null) { screen.Line("(blank screen)"); return screen.Text; }
             var modal = main.Navigation.ModalStack.LastOrDefault();
             var page = Visible(modal ?? main);
+            var popup = Popups.Top();
             if (main is Shell menuShell && MenuShown(menuShell))
                 screen.Menu(menuShell, e => { menuShell.FlyoutIsPresented = false; ((IShellController)menuShell).OnFlyoutItemSelected(e); });
+            else if (popup != null)
+                screen.Heading(page, modal != null ? "== modal" : "==");   // a popup blocks the page beneath it
             else
             {
                 var titleView = Shell.GetTitleView(page) ?? NavigationPage.GetTitleView(page);
@@ -368,7 +371,6 @@ namespace Dortevel.Host
                 if (tabbed != null)
                     screen.Line("tabs: " + string.Join("  ", tabbed.Children.Select(c => c.Title + (c == tabbed.CurrentPage ? "*" : ""))));
             }
-            var popup = Popups.Top();
             if (popup != null) screen.Page(popup, "-- popup");
             if (dialogs.Count > 0)
             {

@@ -45,10 +45,15 @@ namespace Dortevel.Host
             return Items.Count;
         }
 
-        public void Page(Page page, string heading)
+        public void Heading(Page page, string heading)
         {
             var title = string.IsNullOrEmpty(page.Title) ? "" : page.Title + " ";
             Line($"{heading} {title}({page.GetType().Name})");
+        }
+
+        public void Page(Page page, string heading)
+        {
+            Heading(page, heading);
             if (page is ContentPage cp && cp.Content != null)
                 Walk(cp.Content, false);
             else if (!(page is ContentPage))

@@ -176,10 +176,11 @@ namespace Dortevel.ViewModels.Nps
         {
             await Shell.Current.Navigation.PopAsync();
             await App.SaveOnClose();
+            AppMobileSettings.IsOpenNPS = false;
         }
 
         /// <summary>
-        /// Unlike close, back also clears the open-survey flag.
+        /// Like close, back also clears the open-survey flag.
         /// </summary>
         private async void ExecuteBackCommand(object obj)
         {

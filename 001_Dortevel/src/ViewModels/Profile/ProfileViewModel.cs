@@ -773,8 +773,24 @@ namespace Dortevel.ViewModels.Profile
                 AppSettings.SetProperty("HighestScoreConito", "0");
                 AppSettings.SetProperty("HighestScoreFlappyBird", "0");
 
-                // The session itself is closed the way the rest of the app does it: the sign-in
-                // settings are reset and the login route is shown.
+                // The modal is popped first, then the stack is popped to root. After that the
+                // first InitializePage in the stack is sent to the login page; where none stands
+                // (the Shell app), the session is closed with App.LogOut.
+                await Helpers.NavigationPageHelper.Instance.PopModalAsync();
+                await Helpers.NavigationPageHelper.Instance.PopToRootAsync();
+
+                
+                var pages = App.AppNavigation?.NavigationStack?.ToList();
+
+                foreach (Page page in pages)
+                {
+                    if (page is InitializePage)
+                    {
+                        var homeView = page.BindingContext as ViewModels.Navigation.InitializeViewModel;
+                        homeView.Navigate(ViewModels.Navigation.PageNavigation.Login);
+                        return;
+                    }
+                }
                 await App.LogOut();
             }
             catch (Exception )

@@ -155,9 +155,8 @@ namespace Dortevel.Views.Base
         /// <param name="value">Numero de nuevas notificaciones</param>
         public void IconNotificationBadge(int value = 0)
         {
-            // Guests get no badge. The count is applied only while the "IsLoginIn" setting is
-            // true.
-            if (!AppSettings.GetBoleanProperty("IsLoginIn"))
+            // Guests get no badge. The count is applied only while a member is signed in.
+            if (!AppMobileSettings.IsLogin)
             {
                 return;
             }

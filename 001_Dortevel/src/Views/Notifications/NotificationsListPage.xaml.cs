@@ -80,6 +80,9 @@ namespace Dortevel.Views.Notifications
         protected override void OnAppearing()
         {
             base.OnAppearing();
+            // Back from a detail page clears the selection, so the same row opens again; the tap
+            // handlers still read it while the row is tapped.
+            list.SelectedItem = null;
         }
 	}
 }

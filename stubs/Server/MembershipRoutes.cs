@@ -311,7 +311,7 @@ namespace Dortevel.Server
                 ["status"] = u.CancelRequested ? 3 : 1,
                 ["coffeOfTheDay"] = true,
                 ["membershipMonths"] = months,
-                ["nextRewardTime"] = daysLeft,
+                ["nextRewardTime"] = 90 - days % 90,
                 ["cancelRequested"] = u.CancelRequested,
                 ["daysLeft"] = daysLeft,
                 ["latestCharge"] = periodStart.ToString("s", CultureInfo.InvariantCulture),

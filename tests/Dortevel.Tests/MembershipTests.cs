@@ -124,6 +124,12 @@ namespace Dortevel.Tests
         }
 
         [Fact]
+        public void TheNextGiftIsCountedToTheNextThreeMonthsFromTheStart()
+        {
+            Assert.Contains("Tu próximo regalo en 89 días", OpenMembership(1));
+        }
+
+        [Fact]
         public void AMemberChangesTheCardWhichThePaymentMethodShowsWithAHiddenNumber()
         {
             OpenMembership(1);

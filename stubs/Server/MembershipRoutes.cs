@@ -160,12 +160,7 @@ namespace Dortevel.Server
                 if (CardBodyError(b, u, "IdCard", out var tokenId) is IResult invalid) return invalid;
                 lock (state)
                 {
-                    if (state.CardTokens.TryGetValue(tokenId, out var t))
-                    {
-                        u.Card = CardFromToken(t, b.Str("DeviceSessionId"));
-                        state.CardTokens.Remove(tokenId);
-                    }
-                    else if (u.Card?.TokenId != tokenId && u.Card?.CardId != tokenId)
+                    if (!state.CardTokens.TryGetValue(tokenId, out var t) && u.Card?.TokenId != tokenId && u.Card?.CardId != tokenId)
                         return Routes.MsError(422, "El token de la tarjeta no es válido");
                     u.OpenPayCustomerId ??= "cus" + u.Id.PadLeft(10, '0');
                     if (!u.Paid)
@@ -175,6 +170,11 @@ namespace Dortevel.Server
                         u.DeclinedCharges.Add(tokenId);
                         Console.WriteLine($"[server] subscription for {u.Email} not activated: first charge declined (billing is not rebuilt)");
                         return Routes.MsError(402, Declined);
+                    }
+                    if (t != null)
+                    {
+                        u.Card = CardFromToken(t, b.Str("DeviceSessionId"));
+                        state.CardTokens.Remove(tokenId);
                     }
                     return Routes.Json(SubscriptionJson(u));
                 }

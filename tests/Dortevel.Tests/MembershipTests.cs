@@ -96,7 +96,7 @@ namespace Dortevel.Tests
         }
 
         [Fact]
-        public void TheThreeDSecureReturnVerifiesTheTokenizedCard()
+        public void AThreeDSecureReturnWithoutARedirectedChargeRequestsNoSubscription()
         {
             OpenMembership();
             FillCard("4111111111111111");
@@ -106,8 +106,8 @@ namespace Dortevel.Tests
             Do("answer Ok");
 
             State.MarkPaid(Email, 1);
-            Assert.Contains("¡Tu membresía está activa!", Do("link dortevelrico://3dsecurecallback?id=tr0001"));
-            Assert.Contains("(MembershipPage)", Do("answer Ok"));
+            Assert.Contains("No se pudo verificar el pago con tu banco", Do("link dortevelrico://3dsecurecallback?id=tr0001"));
+            Assert.Null(State.FindUser(Email).Card);
         }
 
         [Fact]

@@ -331,6 +331,7 @@ namespace Dortevel.ViewModels.Membership
             var charge = await SessionManager.Instance.ChargeOpenPay(AppMobileSettings.UserId, _token.Id, _token.Card?.BankName, _token.Card?.Brand, _token.Card?.CardNumber, _token.Card?.Type, AppMobileSettings.OpenPayDeviceSessionId);
             if (charge?.IsSuccess != true)
             {
+                _token = null;
                 IsLoading = false;
                 await ShowError(charge?.ErrorResponse?.Message);
                 return;

@@ -180,8 +180,8 @@ namespace Dortevel.ViewModels.Membership
         }
 
         /// <summary>
-        /// Reads the subscription status again and, on the payment method pages, the saved card
-        /// unless it is cached.
+        /// Reads the subscription status again, the member's name from the profile when it is not
+        /// stored and, on the payment method pages, the saved card unless it is cached.
         /// </summary>
         public async Task LoadDataAsync(bool showLoading)
         {
@@ -198,6 +198,17 @@ namespace Dortevel.ViewModels.Membership
                 OnPropertyChanged(nameof(IsCanceled));
                 OnPropertyChanged(nameof(ActiveSinceString));
                 OnPropertyChanged(nameof(NextPayDateString));
+
+                if (string.IsNullOrEmpty(Name))
+                {
+                    var profile = await SessionManager.Instance.Profile();
+                    if (profile.IsSuccess)
+                    {
+                        AppMobileSettings.UserName = profile.SuccessResponse?.Nombre;
+                        AppMobileSettings.UserFatherLastName = profile.SuccessResponse?.ApellidoPaterno;
+                        OnPropertyChanged(nameof(Name));
+                    }
+                }
 
                 if ((PageType == "metodoPago" || PageType == "editMetodoPago") && _membershipCardResponse == null)
                 {

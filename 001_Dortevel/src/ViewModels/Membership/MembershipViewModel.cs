@@ -333,6 +333,8 @@ namespace Dortevel.ViewModels.Membership
                     return;
                 }
                 SetCard(update.SuccessResponse);
+                CardHolderName = CardNumber = ExpirationMonth = ExpirationYear = Cvv = "";
+                _token = null;
                 _onRefresh?.Invoke();
                 await Application.Current.MainPage.DisplayAlert("Membresía", "Tu método de pago fue actualizado", "Ok");
                 await Shell.Current.Navigation.PopAsync();

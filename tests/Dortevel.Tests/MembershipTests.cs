@@ -96,7 +96,7 @@ namespace Dortevel.Tests
         }
 
         [Fact]
-        public void TheThreeDSecureReturnVerifiesTheTokenizedCard()
+        public void AThreeDSecureReturnWithoutARedirectedChargeRequestsNoSubscription()
         {
             OpenMembership();
             FillCard("4111111111111111");
@@ -106,8 +106,8 @@ namespace Dortevel.Tests
             Do("answer Ok");
 
             State.MarkPaid(Email, 1);
-            Assert.Contains("¡Tu membresía está activa!", Do("link dortevelrico://3dsecurecallback?id=tr0001"));
-            Assert.Contains("(MembershipPage)", Do("answer Ok"));
+            Assert.Contains("No se pudo verificar el pago con tu banco", Do("link dortevelrico://3dsecurecallback?id=tr0001"));
+            Assert.Null(State.FindUser(Email).Card);
         }
 
         [Fact]
@@ -121,6 +121,12 @@ namespace Dortevel.Tests
             screen = Tap("REGALOS");
             Assert.Contains("(MembershipGiftsPopupPage)", screen);
             Assert.Contains("12 MESES:", screen);
+        }
+
+        [Fact]
+        public void TheNextGiftIsCountedToTheNextThreeMonthsFromTheStart()
+        {
+            Assert.Contains("Tu próximo regalo en 89 días", OpenMembership(1));
         }
 
         [Fact]

@@ -180,8 +180,8 @@ namespace Dortevel.ViewModels.Membership
         }
 
         /// <summary>
-        /// Reads the subscription status again and, on the payment method pages, the saved card
-        /// unless it is cached.
+        /// Reads the subscription status again, the member's name from the profile when it is not
+        /// stored and, on the payment method pages, the saved card unless it is cached.
         /// </summary>
         public async Task LoadDataAsync(bool showLoading)
         {
@@ -198,6 +198,17 @@ namespace Dortevel.ViewModels.Membership
                 OnPropertyChanged(nameof(IsCanceled));
                 OnPropertyChanged(nameof(ActiveSinceString));
                 OnPropertyChanged(nameof(NextPayDateString));
+
+                if (string.IsNullOrEmpty(Name))
+                {
+                    var profile = await SessionManager.Instance.Profile();
+                    if (profile.IsSuccess)
+                    {
+                        AppMobileSettings.UserName = profile.SuccessResponse?.Nombre;
+                        AppMobileSettings.UserFatherLastName = profile.SuccessResponse?.ApellidoPaterno;
+                        OnPropertyChanged(nameof(Name));
+                    }
+                }
 
                 if ((PageType == "metodoPago" || PageType == "editMetodoPago") && _membershipCardResponse == null)
                 {
@@ -322,6 +333,8 @@ namespace Dortevel.ViewModels.Membership
                     return;
                 }
                 SetCard(update.SuccessResponse);
+                CardHolderName = CardNumber = ExpirationMonth = ExpirationYear = Cvv = "";
+                _token = null;
                 _onRefresh?.Invoke();
                 await Application.Current.MainPage.DisplayAlert("Membresía", "Tu método de pago fue actualizado", "Ok");
                 await Shell.Current.Navigation.PopAsync();
@@ -331,6 +344,7 @@ namespace Dortevel.ViewModels.Membership
             var charge = await SessionManager.Instance.ChargeOpenPay(AppMobileSettings.UserId, _token.Id, _token.Card?.BankName, _token.Card?.Brand, _token.Card?.CardNumber, _token.Card?.Type, AppMobileSettings.OpenPayDeviceSessionId);
             if (charge?.IsSuccess != true)
             {
+                _token = null;
                 IsLoading = false;
                 await ShowError(charge?.ErrorResponse?.Message);
                 return;

@@ -311,7 +311,8 @@ namespace Dortevel.Server
                 ["status"] = u.CancelRequested ? 3 : 1,
                 ["coffeOfTheDay"] = true,
                 ["membershipMonths"] = months,
-                ["nextRewardTime"] = 90 - days % 90,
+                // Gifts come as the months reach 3, 6, 9 and 12, as the app's tiers do.
+                ["nextRewardTime"] = (months / 3 * 3 + 2) * 30 - days,
                 ["cancelRequested"] = u.CancelRequested,
                 ["daysLeft"] = daysLeft,
                 ["latestCharge"] = periodStart.ToString("s", CultureInfo.InvariantCulture),

@@ -126,7 +126,7 @@ namespace Dortevel.Tests
         [Fact]
         public void TheNextGiftIsCountedToTheNextThreeMonthsFromTheStart()
         {
-            Assert.Contains("Tu próximo regalo en 89 días", OpenMembership(1));
+            Assert.Contains("Tu próximo regalo en 59 días", OpenMembership(1));
         }
 
         [Fact]

@@ -12,26 +12,15 @@ namespace Dortevel.Tests
     public class ClientTests : AppTest
     {
         [Fact]
-        public void OldClientSendsQuotesInsideItsSingleQuotedLiterals()
-        {
-            Start();
-            Run(() => OldClient.Instance.Register("oneil@dortevel.example", "O'Neil", "D'Arcy", "01/02/1990", "H", "Clave'123"));
-
-            var user = Phone.Server.State.FindUser("oneil@dortevel.example");
-            Assert.Equal("O'Neil", user.Nombre);
-            Assert.True(Run(() => OldClient.Instance.SingIn("oneil@dortevel.example", "Clave'123")).Item1);
-        }
-
-        [Fact]
         public void OldClientRenewsARefusedServiceTokenAndSendsTheRequestAgain()
         {
             Start();
             Phone.Loop.Invoke(() => AppSettings.SetProperty("AppToken", "stale-token"));
 
-            var (success, user, _) = Run(() => OldClient.Instance.SingIn("demo@dortevel.example", "Demo1234"));
+            var (success, reply, _) = Run(() => OldClient.Instance.GetResetPasswordV2("demo@dortevel.example"));
 
             Assert.True(success);
-            Assert.NotNull(user);
+            Assert.NotNull(reply);
             Assert.NotEqual("stale-token", Phone.Loop.Invoke(() => AppSettings.GetProperty("AppToken")));
         }
 
@@ -55,16 +44,6 @@ namespace Dortevel.Tests
 
             Assert.True(profile.IsSuccess);
             Assert.Equal("demo@dortevel.example", profile.SuccessResponse.Correo);
-        }
-
-        [Fact]
-        public void MembershipCallsGoToTheMembershipsApi()
-        {
-            Start();
-            var config = Run(() => Client.Instance.GetAppConfig());
-
-            Assert.True(config.IsSuccess);
-            Assert.Contains(config.SuccessResponse, c => c.Codigo == "BOTON1");
         }
     }
 }

@@ -196,9 +196,11 @@ namespace Dortevel.Tests
         public void MyLevelShowsTheLevelItsProgressAndTheBenefitsPopups()
         {
             SignIn();
+            for (int i = 0; i < 3; i++)
+                Phone.Server.State.AddPurchase(Demo, "1", "Espresso", 5, askForScore: false);
             var screen = Tap("MI NIVEL");
             Assert.Contains("image: level2_main_image", screen);
-            Assert.Contains("6/5", screen);
+            Assert.Contains("9/5", screen);
             Assert.Contains("Te faltan 0 visitas para mantener tu nivel.", screen);
 
             screen = Tap("VER MIS BENEFICIOS");
@@ -207,31 +209,13 @@ namespace Dortevel.Tests
             Assert.DoesNotContain("-- popup", screen);
 
             screen = Tap("level3_main_image");
-            Assert.Contains("6/10", screen);
-            Assert.Contains("Te faltan 4 visitas para subir de nivel.", screen);
+            Assert.Contains("9/10", screen);
+            Assert.Contains("Te falta 1 visita para subir de nivel.", screen);
 
             screen = Tap("VER BENEFICIOS MERO MERO");
             Assert.Contains("-- popup (MiDortevelNext1BenefitsPopupPage)", screen);
             screen = Tap("CERRAR");
             Assert.DoesNotContain("-- popup", screen);
-        }
-
-        [Fact]
-        public void LevelProgressFollowsTheVisits()
-        {
-            // encuesta@ has 1 visit; three more leave one to go for compa.
-            SignIn("encuesta@dortevel.example");
-            for (int i = 0; i < 3; i++)
-                Phone.Server.State.AddPurchase("encuesta@dortevel.example", "1", "Espresso", 5, askForScore: false);
-
-            var screen = Tap("MI NIVEL");
-            Assert.Contains("image: level1_main_image", screen);
-            Assert.DoesNotContain("4/5", screen);
-
-            screen = Tap("level2_main_image");
-            Assert.Contains("4/5", screen);
-            Assert.Contains("Te falta 1 visita para subir de nivel.", screen);
-            Assert.Contains("VER BENEFICIOS COMPA", screen);
         }
 
         [Fact]

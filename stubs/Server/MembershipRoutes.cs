@@ -1,7 +1,7 @@
 // The membership backend, https://memberships-api.example/api (the LanbeLia client's
-// "membershipSecure" calls: appconfig, subscription info, card, customer, charge, cancel), and the
-// two membership calls the same client sends to https://app-api.example/api (subscriptions, customer
-// cards). Billing is not rebuilt: a charge is declined and a subscription stays inactive unless a
+// "membershipSecure" calls: appconfig, subscription info, card, charge, cancel), and the
+// membership call the same client sends to https://app-api.example/api (subscriptions).
+// Billing is not rebuilt: a charge is declined and a subscription stays inactive unless a
 // test called State.MarkPaid for the user.
 using System.Globalization;
 
@@ -30,13 +30,6 @@ namespace Dortevel.Server
                 }).ToList());
             });
 
-            // A membership-scoped token for the signed-in user, read as a plain string.
-            app.MapGet(P + "/token", (HttpContext ctx) =>
-            {
-                if (Auth(ctx, state, out var u) is IResult bad) return bad;
-                return Routes.Text(state.IssueUserToken(u), 200);
-            });
-
             app.MapGet(P + "/subscriptions/mine/info", (HttpContext ctx) =>
             {
                 if (Auth(ctx, state, out var u) is IResult bad) return bad;
@@ -44,19 +37,6 @@ namespace Dortevel.Server
                 {
                     if (!u.Paid || u.PaidSince == null) return Routes.MsError(404, "El usuario no tiene una membresía activa");
                     return Routes.Json(SubscriptionInfoJson(u));
-                }
-            });
-
-            app.MapPost(P + "/user", async (HttpContext ctx) =>
-            {
-                if (Auth(ctx, state, out var u) is IResult bad) return bad;
-                var b = await Routes.ReadBody(ctx.Request);
-                var id = b.Str("IdUsuario");
-                if (!string.IsNullOrWhiteSpace(id) && id != u.Id) return Routes.MsError(403, "El usuario no corresponde a la sesión");
-                lock (state)
-                {
-                    u.OpenPayCustomerId ??= "cus" + u.Id.PadLeft(10, '0');
-                    return Routes.Json(CustomerJson(u));
                 }
             });
 
@@ -130,13 +110,6 @@ namespace Dortevel.Server
                 }
             });
 
-            // Read as a bool: whether the user's membership is paid.
-            app.MapGet(P + "/charge", (HttpContext ctx) =>
-            {
-                if (Auth(ctx, state, out var u) is IResult bad) return bad;
-                lock (state) return Routes.Json(u.Paid);
-            });
-
             app.MapPost(P + "/subscriptions/cancel", (HttpContext ctx) =>
             {
                 if (Auth(ctx, state, out var u) is IResult bad) return bad;
@@ -150,7 +123,7 @@ namespace Dortevel.Server
             });
         }
 
-        /// <summary>The membership calls the LanbeLia client sends to app-api.example.</summary>
+        /// <summary>The membership call the LanbeLia client sends to app-api.example.</summary>
         public static void MapOnAppApi(WebApplication app, State state, string p)
         {
             app.MapPost(p + "/subscriptions", async (HttpContext ctx) =>
@@ -177,32 +150,6 @@ namespace Dortevel.Server
                         return Routes.MsError(402, Declined);
                     }
                     return Routes.Json(SubscriptionJson(u));
-                }
-            });
-
-            app.MapPost(p + "/{merchantId}/customers/{customerId}/cards", async (HttpContext ctx, string merchantId, string customerId) =>
-            {
-                if (Auth(ctx, state, out var u) is IResult bad) return bad;
-                if (!state.Seed.OpenpayMerchants.Any(m => m.MerchantId == merchantId))
-                    return Routes.Json(new Dictionary<string, object> { ["status"] = "404", ["message"] = "Comercio desconocido" }, 404);
-                var b = await Routes.ReadBody(ctx.Request);
-                var tokenId = b.Str("IdCard");
-                if (string.IsNullOrWhiteSpace(tokenId) || string.IsNullOrWhiteSpace(b.Str("holder_name")))
-                    return Routes.Json(new Dictionary<string, object> { ["status"] = "422", ["message"] = "Faltan datos de la tarjeta" }, 422);
-                lock (state)
-                {
-                    if (!state.CardTokens.TryGetValue(tokenId, out var t))
-                        return Routes.Json(new Dictionary<string, object> { ["status"] = "422", ["message"] = "El token de la tarjeta no es válido" }, 422);
-                    u.Card = CardFromToken(t, b.Str("DeviceSessionId"));
-                    state.CardTokens.Remove(tokenId);
-                    return Routes.Json(new Dictionary<string, object>
-                    {
-                        ["id"] = u.Card.CardId,
-                        ["bankName"] = u.Card.BankName,
-                        ["brand"] = u.Card.Brand,
-                        ["cardNumber"] = u.Card.CardNumber,
-                        ["type"] = u.Card.Type,
-                    });
                 }
             });
         }
@@ -249,7 +196,6 @@ namespace Dortevel.Server
             ["dortevelCard"] = u.Tarjeta,
             ["openPayCustomerId"] = u.OpenPayCustomerId,
             ["appUserId"] = u.Id,
-            ["isActive"] = u.Paid,
             ["createdAt"] = u.Registered.ToString("s"),
             ["modifiedAt"] = u.Registered.ToString("s"),
             ["createdBy"] = 0,
@@ -273,9 +219,7 @@ namespace Dortevel.Server
             ["user"] = CustomerJson(u),
             ["subscription"] = u.Paid ? SubscriptionJson(u) : null,
             ["status"] = StatusJson(u),
-            ["cardStatus"] = 1,
             ["deviceSessionId"] = u.Card.DeviceSessionId,
-            ["isActive"] = true,
             ["createdBy"] = 0,
             ["createdAt"] = u.Card.Created.ToString("s"),
             ["modifiedBy"] = 0,
@@ -309,7 +253,6 @@ namespace Dortevel.Server
                 ["name"] = "Membresía Dortevel",
                 ["activeSince"] = since.ToString("s", CultureInfo.InvariantCulture),
                 ["status"] = u.CancelRequested ? 3 : 1,
-                ["coffeOfTheDay"] = true,
                 ["membershipMonths"] = months,
                 ["nextRewardTime"] = daysLeft,
                 ["cancelRequested"] = u.CancelRequested,

@@ -39,12 +39,6 @@ namespace Dortevel.Server
             app.MapGet(p + "/api/Promociones", (HttpContext ctx) => Offers(ctx, sb.Offers));
             app.MapGet(p + "/api/PromocionesTienda", (HttpContext ctx) => Offers(ctx, sb.StoreOffers));
 
-            app.MapGet(p + "/api/Revista", (HttpContext ctx) =>
-            {
-                if (SampleBrandRoutes.ServiceError(ctx, state) is IResult bad) return bad;
-                return Routes.Json(new Dictionary<string, object> { ["status"] = 200, ["data"] = new Dictionary<string, object> { ["url"] = sb.MagazineUrl } });
-            });
-
             // ---- products and ratings ----
             app.MapGet(p + "/api/Productos/Calificaciones/{id}", (HttpContext ctx, string id) =>
             {
@@ -331,7 +325,6 @@ namespace Dortevel.Server
         public List<SbPoll> Polls { get; set; } = new();
         public SbAppRate AppRate { get; set; }
         public List<SbPrize> Prizes { get; set; } = new();
-        public string MagazineUrl { get; set; }
     }
 
     public sealed class SbOffer

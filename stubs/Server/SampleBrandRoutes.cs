@@ -29,60 +29,7 @@ namespace Dortevel.Server
                 });
             });
 
-            app.MapGet(P + "/version", () => Routes.Json(AppApiRoutes.VersionJson(state)));
-
             // ---- accounts ----
-            app.MapPost(P + "/login", async (HttpContext ctx) =>
-            {
-                if (ServiceError(ctx, state) is IResult bad) return bad;
-                var b = await Routes.ReadBody(ctx.Request);
-                var u = state.FindUser(b.Str("usuario") ?? b.Str("correo"));
-                var pw = b.Str("contrasena");
-                if (u == null || u.Password == null || u.Password != pw) return Routes.SbError(404, "Usuario o contraseña incorrectos");
-                return Routes.Json(UserJson(state, u));
-            });
-
-            app.MapPost(P + "/api/LoginFB", async (HttpContext ctx) =>
-            {
-                if (ServiceError(ctx, state) is IResult bad) return bad;
-                var b = await Routes.ReadBody(ctx.Request);
-                var correo = b.Str("correo")?.Trim();
-                var nombre = b.Str("nombre");
-                if (!State.IsEmail(correo)) return Routes.SbError(400, "El correo no es válido");
-                var u = state.FindUser(correo);
-                if (u == null)
-                {
-                    if (string.IsNullOrWhiteSpace(nombre)) return Routes.SbError(400, "Falta el nombre");
-                    string fecha = null;
-                    State.TryNormalizeDate(b.Str("fechaNacimiento"), out fecha);
-                    var parts = nombre.Trim().Split(' ', 2);
-                    u = state.CreateUser(correo, null, parts[0], parts.Length > 1 ? parts[1] : "", "", fecha, AppApiRoutes.NormalizeGender(b.Str("genero")) ?? "-");
-                }
-                var fb = b.Str("facebookID");
-                lock (state) if (!string.IsNullOrWhiteSpace(fb)) u.FacebookId = fb;
-                return Routes.Json(UserJson(state, u));
-            });
-
-            app.MapPost(P + "/registro", async (HttpContext ctx) =>
-            {
-                if (ServiceError(ctx, state) is IResult bad) return bad;
-                var b = await Routes.ReadBody(ctx.Request);
-                var correo = b.Str("correo")?.Trim();
-                var errors = new List<string>();
-                if (string.IsNullOrWhiteSpace(b.Str("nombre"))) errors.Add("Falta el nombre");
-                if (!State.IsEmail(correo)) errors.Add("El correo no es válido");
-                if (AppApiRoutes.PasswordProblem(b.Str("contrasena")) is string pw) errors.Add(pw);
-                string fecha = null;
-                if (!string.IsNullOrWhiteSpace(b.Str("fechaNacimiento")) && !State.TryNormalizeDate(b.Str("fechaNacimiento"), out fecha))
-                    errors.Add("La fecha de nacimiento no es válida");
-                if (errors.Count == 0 && state.FindUser(correo) != null) errors.Add("Ya existe una cuenta registrada con ese correo");
-                if (errors.Count > 0)
-                    return Routes.Json(new Dictionary<string, object> { ["status"] = "400", ["data"] = null, ["errors"] = errors }, 400);
-                var u = state.CreateUser(correo, b.Str("contrasena"), b.Str("nombre"), b.Str("apellido"), "", fecha, AppApiRoutes.NormalizeGender(b.Str("genero")) ?? "-");
-                Console.WriteLine($"[server] account {u.Email} registered (sample-brand API), card {u.Tarjeta}");
-                return Routes.Json(UserJson(state, u));
-            });
-
             app.MapGet(P + "/perfil", (HttpContext ctx) =>
             {
                 if (UserError(ctx, state, null, out var u) is IResult bad) return bad;
@@ -123,16 +70,6 @@ namespace Dortevel.Server
                 if (AppApiRoutes.PasswordProblem(pw) is string problem) return Routes.SbError(422, problem);
                 lock (state) u.Password = pw;
                 Console.WriteLine($"[server] password of {u.Email} changed (sample-brand API)");
-                return Routes.Json(true);
-            });
-
-            // v1: a temporary password is mailed; the reply body is the bool the client reads.
-            app.MapPost(P + "/api/RestablecerContrasena", (HttpContext ctx) =>
-            {
-                if (ServiceError(ctx, state) is IResult bad) return bad;
-                var u = state.FindUser(ctx.Request.Query["correo"]);
-                if (u == null) return Routes.SbError(404, "No existe una cuenta registrada con ese correo");
-                MailTemporaryPassword(state, u);
                 return Routes.Json(true);
             });
 
@@ -215,7 +152,6 @@ namespace Dortevel.Server
                     ["genero"] = u.Genero,
                     ["tarjeta"] = u.Tarjeta,
                     ["puntos"] = u.Puntos,
-                    ["facebookId"] = u.FacebookId,
                     ["puedeActualizarFechaNacimiento"] = !u.BirthDateLocked,
                     ["type"] = "usuario",
                 };

@@ -226,7 +226,7 @@ namespace Dortevel.Server
             app.MapGet(P + "/miNivel", (HttpContext ctx) =>
             {
                 if (AuthError(ctx, state, out var u) is IResult bad) return bad;
-                var level = LevelOf(state, u);
+                var level = state.LevelOf(u);
                 return Routes.Json(new Dictionary<string, object>
                 {
                     ["nivelActual"] = level.Nombre,
@@ -379,7 +379,7 @@ namespace Dortevel.Server
             }
         }
 
-        private static bool InRange(string from, string to, DateTime day)
+        internal static bool InRange(string from, string to, DateTime day)
         {
             if (DateTime.TryParse(from, CultureInfo.InvariantCulture, DateTimeStyles.None, out var f) && day < f.Date) return false;
             if (DateTime.TryParse(to, CultureInfo.InvariantCulture, DateTimeStyles.None, out var t) && day > t.Date) return false;
@@ -387,13 +387,6 @@ namespace Dortevel.Server
         }
 
         // ---- reply shapes ----
-
-        internal static Level LevelOf(State state, User u)
-        {
-            var visits = state.Visits(u);
-            var ordered = state.Seed.Levels.OrderBy(l => l.VisitasRequeridas).ToList();
-            return ordered.LastOrDefault(l => l.VisitasRequeridas <= visits) ?? ordered.First();
-        }
 
         internal static Dictionary<string, object> LevelJson(Level l) => new()
         {
@@ -455,7 +448,7 @@ namespace Dortevel.Server
                     ["tarjeta"] = u.Tarjeta,
                     ["puntos"] = u.Puntos.ToString(CultureInfo.InvariantCulture),
                     ["visitas"] = state.Visits(u),
-                    ["nivel"] = LevelOf(state, u).Nombre,
+                    ["nivel"] = state.LevelOf(u).Nombre,
                 };
         }
 

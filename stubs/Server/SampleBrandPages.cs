@@ -17,7 +17,7 @@ namespace Dortevel.Server
             {
                 if (SampleBrandRoutes.ServiceError(ctx, state) is IResult bad) return bad;
                 var today = DateTime.Today;
-                var current = list.Where(o => Between(o.Inicio, o.Fin, today)).OrderBy(o => o.Orden).Select(o => new Dictionary<string, object>
+                var current = list.Where(o => AppApiRoutes.InRange(o.Inicio, o.Fin, today)).OrderBy(o => o.Orden).Select(o => new Dictionary<string, object>
                 {
                     ["id"] = o.Id,
                     ["descripcion"] = o.Descripcion,
@@ -305,13 +305,6 @@ namespace Dortevel.Server
             ["puntosString"] = pts.ToString(CultureInfo.InvariantCulture),
             ["posicion"] = pos,
         };
-
-        private static bool Between(string from, string to, DateTime day)
-        {
-            if (DateTime.TryParse(from, CultureInfo.InvariantCulture, DateTimeStyles.None, out var f) && day < f.Date) return false;
-            if (DateTime.TryParse(to, CultureInfo.InvariantCulture, DateTimeStyles.None, out var t) && day > t.Date) return false;
-            return true;
-        }
     }
 
     // ---- seed shapes of the older API ----

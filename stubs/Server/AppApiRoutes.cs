@@ -172,6 +172,8 @@ namespace Dortevel.Server
                     return Routes.LbError(422, "DATOS_INCOMPLETOS", "El nombre no puede quedar vacío");
                 if (b.Has("fechaNacimiento") && !State.TryNormalizeDate(b.Str("fechaNacimiento"), out fecha))
                     return Routes.LbError(422, "FECHA_INVALIDA", "La fecha de nacimiento no es válida");
+                if (u.BirthDateLocked && fecha != null && fecha != u.FechaNacimiento)
+                    return Routes.LbError(422, "FECHA_BLOQUEADA", "La fecha de nacimiento ya no se puede cambiar");
                 if (b.Has("genero"))
                 {
                     genero = NormalizeGender(b.Str("genero"));
@@ -187,7 +189,7 @@ namespace Dortevel.Server
                     if (b.Has("nombre")) u.Nombre = b.Str("nombre").Trim();
                     if (b.Has("apellidoPaterno")) u.ApellidoPaterno = b.Str("apellidoPaterno")?.Trim();
                     if (b.Has("apellidoMaterno")) u.ApellidoMaterno = b.Str("apellidoMaterno")?.Trim();
-                    if (fecha != null) u.FechaNacimiento = fecha;
+                    if (fecha != null) { u.FechaNacimiento = fecha; u.BirthDateLocked = true; }
                     if (genero != null) u.Genero = genero;
                     if (celular != null) u.Celular = celular;
                 }
@@ -444,7 +446,7 @@ namespace Dortevel.Server
                     ["celular"] = u.Celular,
                     ["genero"] = u.Genero,
                     ["fechaNacimiento"] = u.FechaNacimiento,
-                    ["puedeModificarDatos"] = true,
+                    ["puedeModificarDatos"] = !u.BirthDateLocked,
                     ["tarjeta"] = u.Tarjeta,
                     ["puntos"] = u.Puntos.ToString(CultureInfo.InvariantCulture),
                     ["visitas"] = state.Visits(u),

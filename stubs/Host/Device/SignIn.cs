@@ -2,9 +2,8 @@
 // AppleSignInServiceAndroid, AuthFirebaseManagerImpl). There is no Facebook/Google account on this
 // phone unless env DORTEVEL_SIGNIN_EMAIL (and optionally DORTEVEL_SIGNIN_NAME, "First Last") names
 // one: then a sign-in hands back that identity, else it reports the cancel the way 002 does.
-// Firebase Auth keeps its users in memory; its tokens are "standin:<provider>:<email>".
+// Firebase Auth signs in the Google/Facebook identity; its tokens are "standin:<provider>:<email>".
 using System;
-using System.Collections.Generic;
 using System.Threading.Tasks;
 using Dortevel.Model;
 using Dortevel.Services;
@@ -91,7 +90,6 @@ namespace Dortevel.Host
 
     sealed class FirebaseAuth : IAuthFirebaseManager
     {
-        static readonly Dictionary<string, string> passwords = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
         static FirebaseUser current;
 
         public string CurrentUserId => current?.Id;
@@ -115,46 +113,17 @@ namespace Dortevel.Host
                 IdToken = token,
                 AccessToken = token,
                 Email = email,
-                DisplayName = Account.Email == email ? Account.Name : current?.Email == email ? current.DisplayName : null,
+                DisplayName = Account.Email == email ? Account.Name : null,
             };
             return FirebaseLoginResponse.CreateResponse(current);
         }
 
-        public void RegisterWithEmailAndPassword(string email, string password, Action<FirebaseLoginResponse> OnCompleted = null)
-            => RegisterWithEmailAndPasswordAsync(email, password, OnCompleted);
-
-        public Task RegisterWithEmailAndPasswordAsync(string email, string password, Action<FirebaseLoginResponse> OnCompleted = null)
-        {
-            if (string.IsNullOrEmpty(email) || passwords.ContainsKey(email))
-                OnCompleted?.Invoke(FirebaseLoginResponse.CreateResponse("Error: The email address is already in use by another account."));
-            else
-            {
-                passwords[email] = password;
-                OnCompleted?.Invoke(SignIn(email, "password", FirebaseUserType.EmailAndPassword));
-            }
-            return Task.CompletedTask;
-        }
-
-        public Task UpdateCurrentUserInformation(string displayName = "", string photoUrl = "", Action<bool> OnCompleted = null)
-        {
-            if (string.IsNullOrWhiteSpace(displayName) && string.IsNullOrWhiteSpace(photoUrl)) return Task.CompletedTask;
-            if (current == null) { OnCompleted?.Invoke(false); return Task.CompletedTask; }
-            if (!string.IsNullOrWhiteSpace(displayName)) current.DisplayName = displayName;
-            if (!string.IsNullOrWhiteSpace(photoUrl)) current.PhotoUrl = photoUrl;
-            OnCompleted?.Invoke(true);
-            return Task.CompletedTask;
-        }
-
-        public void LoginWithEmailAndPassword(string email, string password, Action<FirebaseLoginResponse> OnCompleted)
-            => LoginWithEmailAndPasswordAsync(email, password, OnCompleted);
-
-        public Task LoginWithEmailAndPasswordAsync(string email, string password, Action<FirebaseLoginResponse> OnCompleted)
-        {
-            OnCompleted?.Invoke(email != null && passwords.TryGetValue(email, out var p) && p == password
-                ? SignIn(email, "password", FirebaseUserType.EmailAndPassword)
-                : FirebaseLoginResponse.CreateResponse("Error: The password is invalid or the user does not have a password."));
-            return Task.CompletedTask;
-        }
+        // No 001 code registers, signs in by e-mail or edits the profile here.
+        public void RegisterWithEmailAndPassword(string email, string password, Action<FirebaseLoginResponse> OnCompleted = null) { }
+        public Task RegisterWithEmailAndPasswordAsync(string email, string password, Action<FirebaseLoginResponse> OnCompleted = null) => Task.CompletedTask;
+        public Task UpdateCurrentUserInformation(string displayName = "", string photoUrl = "", Action<bool> OnCompleted = null) => Task.CompletedTask;
+        public void LoginWithEmailAndPassword(string email, string password, Action<FirebaseLoginResponse> OnCompleted) { }
+        public Task LoginWithEmailAndPasswordAsync(string email, string password, Action<FirebaseLoginResponse> OnCompleted) => Task.CompletedTask;
 
         public void LoginWithGoogle(string idToken, string accessToken = null, Action<FirebaseLoginResponse> OnCompleted = null)
             => LoginWithGoogleAsync(idToken, accessToken, OnCompleted);

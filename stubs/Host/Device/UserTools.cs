@@ -1,8 +1,6 @@
-// Plain stand-in for the phone: dialer, browser, mail app and image download (002: UserTools). The
+// Plain stand-in for the phone: dialer, browser and mail app (002: UserTools). The
 // other apps are not here: what they would be asked to do is reported.
 using System.Collections.Generic;
-using System.IO;
-using System.Net.Http;
 using System.Threading.Tasks;
 using Dortevel.Services;
 
@@ -28,14 +26,6 @@ namespace Dortevel.Host
             Phone.Log($"mail composed to {string.Join(", ", to)}: {subject} | {body}");
         }
 
-        public async Task<string> DownloadImage(string url)
-        {
-            using var client = new HttpClient();
-            var bytes = await client.GetByteArrayAsync(url);
-            var path = Path.Combine(Xamarin.Essentials.DeviceStore.Folder, "image.jpg");
-            Directory.CreateDirectory(Xamarin.Essentials.DeviceStore.Folder);
-            File.WriteAllBytes(path, bytes);
-            return path;
-        }
+        public Task<string> DownloadImage(string url) => Task.FromResult<string>(null);
     }
 }

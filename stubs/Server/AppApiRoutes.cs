@@ -172,6 +172,8 @@ namespace Dortevel.Server
                     return Routes.LbError(422, "DATOS_INCOMPLETOS", "El nombre no puede quedar vacío");
                 if (b.Has("fechaNacimiento") && !State.TryNormalizeDate(b.Str("fechaNacimiento"), out fecha))
                     return Routes.LbError(422, "FECHA_INVALIDA", "La fecha de nacimiento no es válida");
+                if (u.BirthDateLocked && fecha != null && fecha != u.FechaNacimiento)
+                    return Routes.LbError(422, "FECHA_BLOQUEADA", "La fecha de nacimiento ya no se puede cambiar");
                 if (b.Has("genero"))
                 {
                     genero = NormalizeGender(b.Str("genero"));
@@ -187,7 +189,7 @@ namespace Dortevel.Server
                     if (b.Has("nombre")) u.Nombre = b.Str("nombre").Trim();
                     if (b.Has("apellidoPaterno")) u.ApellidoPaterno = b.Str("apellidoPaterno")?.Trim();
                     if (b.Has("apellidoMaterno")) u.ApellidoMaterno = b.Str("apellidoMaterno")?.Trim();
-                    if (fecha != null) u.FechaNacimiento = fecha;
+                    if (fecha != null) { u.FechaNacimiento = fecha; u.BirthDateLocked = true; }
                     if (genero != null) u.Genero = genero;
                     if (celular != null) u.Celular = celular;
                 }
@@ -226,7 +228,7 @@ namespace Dortevel.Server
             app.MapGet(P + "/miNivel", (HttpContext ctx) =>
             {
                 if (AuthError(ctx, state, out var u) is IResult bad) return bad;
-                var level = LevelOf(state, u);
+                var level = state.LevelOf(u);
                 return Routes.Json(new Dictionary<string, object>
                 {
                     ["nivelActual"] = level.Nombre,
@@ -379,7 +381,7 @@ namespace Dortevel.Server
             }
         }
 
-        private static bool InRange(string from, string to, DateTime day)
+        internal static bool InRange(string from, string to, DateTime day)
         {
             if (DateTime.TryParse(from, CultureInfo.InvariantCulture, DateTimeStyles.None, out var f) && day < f.Date) return false;
             if (DateTime.TryParse(to, CultureInfo.InvariantCulture, DateTimeStyles.None, out var t) && day > t.Date) return false;
@@ -387,13 +389,6 @@ namespace Dortevel.Server
         }
 
         // ---- reply shapes ----
-
-        internal static Level LevelOf(State state, User u)
-        {
-            var visits = state.Visits(u);
-            var ordered = state.Seed.Levels.OrderBy(l => l.VisitasRequeridas).ToList();
-            return ordered.LastOrDefault(l => l.VisitasRequeridas <= visits) ?? ordered.First();
-        }
 
         internal static Dictionary<string, object> LevelJson(Level l) => new()
         {
@@ -451,11 +446,11 @@ namespace Dortevel.Server
                     ["celular"] = u.Celular,
                     ["genero"] = u.Genero,
                     ["fechaNacimiento"] = u.FechaNacimiento,
-                    ["puedeModificarDatos"] = true,
+                    ["puedeModificarDatos"] = !u.BirthDateLocked,
                     ["tarjeta"] = u.Tarjeta,
                     ["puntos"] = u.Puntos.ToString(CultureInfo.InvariantCulture),
                     ["visitas"] = state.Visits(u),
-                    ["nivel"] = LevelOf(state, u).Nombre,
+                    ["nivel"] = state.LevelOf(u).Nombre,
                 };
         }
 

@@ -17,7 +17,7 @@ namespace Dortevel.Server
             {
                 if (SampleBrandRoutes.ServiceError(ctx, state) is IResult bad) return bad;
                 var today = DateTime.Today;
-                var current = list.Where(o => Between(o.Inicio, o.Fin, today)).OrderBy(o => o.Orden).Select(o => new Dictionary<string, object>
+                var current = list.Where(o => AppApiRoutes.InRange(o.Inicio, o.Fin, today)).OrderBy(o => o.Orden).Select(o => new Dictionary<string, object>
                 {
                     ["id"] = o.Id,
                     ["descripcion"] = o.Descripcion,
@@ -38,12 +38,6 @@ namespace Dortevel.Server
             }
             app.MapGet(p + "/api/Promociones", (HttpContext ctx) => Offers(ctx, sb.Offers));
             app.MapGet(p + "/api/PromocionesTienda", (HttpContext ctx) => Offers(ctx, sb.StoreOffers));
-
-            app.MapGet(p + "/api/Revista", (HttpContext ctx) =>
-            {
-                if (SampleBrandRoutes.ServiceError(ctx, state) is IResult bad) return bad;
-                return Routes.Json(new Dictionary<string, object> { ["status"] = 200, ["data"] = new Dictionary<string, object> { ["url"] = sb.MagazineUrl } });
-            });
 
             // ---- products and ratings ----
             app.MapGet(p + "/api/Productos/Calificaciones/{id}", (HttpContext ctx, string id) =>
@@ -311,13 +305,6 @@ namespace Dortevel.Server
             ["puntosString"] = pts.ToString(CultureInfo.InvariantCulture),
             ["posicion"] = pos,
         };
-
-        private static bool Between(string from, string to, DateTime day)
-        {
-            if (DateTime.TryParse(from, CultureInfo.InvariantCulture, DateTimeStyles.None, out var f) && day < f.Date) return false;
-            if (DateTime.TryParse(to, CultureInfo.InvariantCulture, DateTimeStyles.None, out var t) && day > t.Date) return false;
-            return true;
-        }
     }
 
     // ---- seed shapes of the older API ----
@@ -331,7 +318,6 @@ namespace Dortevel.Server
         public List<SbPoll> Polls { get; set; } = new();
         public SbAppRate AppRate { get; set; }
         public List<SbPrize> Prizes { get; set; } = new();
-        public string MagazineUrl { get; set; }
     }
 
     public sealed class SbOffer

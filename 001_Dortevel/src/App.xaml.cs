@@ -1,4 +1,4 @@
-﻿namespace Dortevel
+namespace Dortevel
 {
     using Dortevel.Enums;
     using Dortevel.Helpers;

@@ -1,3 +1,4 @@
+using System.Text.RegularExpressions;
 using Dortevel.Host;
 
 namespace Dortevel.Tests
@@ -41,6 +42,9 @@ namespace Dortevel.Tests
 
         /// <summary>Runs an app call on the UI loop and waits for its result.</summary>
         protected T Run<T>(Func<Task<T>> call) => Phone.Loop.Invoke(call).GetAwaiter().GetResult();
+
+        /// <summary>The number of a toolbar item (they share the "toolbar:" line).</summary>
+        protected int Toolbar(string name) => int.Parse(Regex.Match(Phone.Screen, @"\[(\d+)\] " + name + @"\b").Groups[1].Value);
 
         /// <summary>The number of the first interactive line that contains the text.</summary>
         protected int Number(string text, string screen = null)

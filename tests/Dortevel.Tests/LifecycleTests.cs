@@ -35,16 +35,24 @@ namespace Dortevel.Tests
         public void EachNotificationCategoryOpensItsRouteShowsItsAlertAndLeavesTheCentre()
         {
             SignIn();
+            // Each push carries a higher badge; the last one arrives on PROMOCIONES and Home shows it.
+            var badge = 0;
             foreach (var (category, page) in new[] { ("15", "MiDortevelPage"), ("14", "StoresPage"), ("11", "MyShoppingPage"), ("12", "PromotionsPage"), ("16", "HomePage") })
             {
-                var screen = Do($"push {category} Aviso | Mensaje {category} | | 3");
+                var screen = Do($"push {category} Aviso | Mensaje {category} | | {++badge}");
                 Assert.Contains($"({page})", screen);
                 Assert.Contains($"Mensaje {category}", screen);
                 Do("answer Ok");
             }
             Assert.Empty(NotificationCentre.Delivered);
-            Assert.Equal(3, Phone.Loop.Invoke(() => AppSettings.GetIntegerProperty("IconNotificationBadge")));
-            Assert.Contains("news (3)", Phone.Screen);
+            Assert.Equal(5, Phone.Loop.Invoke(() => AppSettings.GetIntegerProperty("IconNotificationBadge")));
+            Assert.Contains("news (5)", Phone.Screen);
+
+            // The list clears the stored count, and Home shows the plain bell on return.
+            Assert.Contains("(NotificationsListPage)", Do("tap " + Toolbar("news")));
+            var home = Do("back");
+            Assert.Contains("(HomePage)", home);
+            Assert.DoesNotContain("news (", home);
         }
 
         [Fact]

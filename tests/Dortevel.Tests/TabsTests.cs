@@ -24,9 +24,6 @@ namespace Dortevel.Tests
             throw new Xunit.Sdk.XunitException($"no item with '{text}':\n{Phone.Screen}");
         }
 
-        /// <summary>The number of a toolbar item (they share the "toolbar:" line).</summary>
-        int Toolbar(string name) => int.Parse(Regex.Match(Phone.Screen, @"\[(\d+)\] " + name + @"\b").Groups[1].Value);
-
         static int Rows(string screen) => Regex.Matches(screen, @"^- \[\d+\] item:", RegexOptions.Multiline).Count;
 
         [Fact]

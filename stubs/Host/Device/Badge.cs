@@ -1,5 +1,5 @@
-// Plain stand-in for the phone: toolbar item badges (002: ToolbarItemBadgeService draws them); the
-// screen shows them next to the toolbar item.
+// Plain stand-in for the phone: toolbar item badges (002: NavigationPageRenderer draws a count above
+// zero, else the plain icon); the screen shows them next to the toolbar item.
 using Xamarin.Forms;
 using Dortevel.Interfaces;
 
@@ -8,6 +8,6 @@ namespace Dortevel.Host
     sealed class BadgeService : IToolbarItemBadgeService
     {
         public void SetBadge(Page page, ToolbarItem item, string value, Color backgroundColor, Color textColor)
-            => Screen.Badges.AddOrUpdate(item, value);
+            => Screen.Badges.AddOrUpdate(item, int.TryParse(value, out var count) && count > 0 ? value : null);
     }
 }

@@ -42,6 +42,7 @@ namespace Dortevel.Views.Home
             // every appearance.
             App.TabSelected = Tabs.Home;
             base.OnAppearing();
+            IconNotificationBadge(AppSettings.GetIntegerProperty("IconNotificationBadge"));
             (BindingContext as HomeViewModel)?.OnAppearing();
 
             if (AppSettings.GetBoleanProperty("ResetPassword"))

@@ -11,6 +11,7 @@ using LanbeLia.Model;
 using LanbeLia.Models;
 using LanbeLia.Services;
 using System.Collections.Generic;
+using System.Globalization;
 using Dortevel.Model.Api;
 using Dortevel.Model;
 using System.Linq;
@@ -164,9 +165,9 @@ namespace Dortevel
                             // Both sides are cut to whole days, so the time of day never matters.
                             // With DiasRespuesta 7, the prompt is due from the seventh day after
                             // the saved day onward.
-                            string currentDateTimeDatePlus = DateTime.Parse(currentDateRate).AddDays(notification.DiasRespuesta).ToString("dd/MM/yyyy");
-                            DateTime firstDateTime = DateTime.Parse(currentTimeDate);
-                            DateTime secondDateTime = DateTime.Parse(currentDateTimeDatePlus);
+                            string currentDateTimeDatePlus = DateTime.ParseExact(currentDateRate, "dd/MM/yyyy", CultureInfo.CurrentCulture).AddDays(notification.DiasRespuesta).ToString("dd/MM/yyyy");
+                            DateTime firstDateTime = DateTime.ParseExact(currentTimeDate, "dd/MM/yyyy", CultureInfo.CurrentCulture);
+                            DateTime secondDateTime = DateTime.ParseExact(currentDateTimeDatePlus, "dd/MM/yyyy", CultureInfo.CurrentCulture);
 
                             if (firstDateTime >= secondDateTime)
                             {
@@ -236,7 +237,7 @@ namespace Dortevel
                         return;
                    }
 
-                    if (currentRate != "0")
+                    if (currentRate == "0")
                     {
                         var modalNps = new NpsQuestionFullScreenModal(message);
 

@@ -151,12 +151,20 @@ namespace Dortevel.Helpers
         }
 
         /// <summary>
-        /// Stores booleans as "1" or "0" text, since SecureStorage holds strings only. Unlike the
-        /// string overload, errors here are not caught.
+        /// Stores booleans as "1" or "0" text, since SecureStorage holds strings only. As in the
+        /// string overload, errors here are only logged, never thrown.
         /// </summary>
         public static async void SetSecureProperty(string name, bool value)
         {
-            await SecureStorage.SetAsync(name, value == true ? "1" : "0");
+            try
+            {
+                await SecureStorage.SetAsync(name, value == true ? "1" : "0");
+            }
+            catch (Exception ex)
+            {
+                Console.WriteLine($"<<<<<<<<<<< SetSecureProperty Error: {name}");
+                Console.WriteLine(ex);
+            }
         }
         /// <summary>
         /// Only an exact "1" reads as true; a missing key or any other text reads as false.

@@ -71,8 +71,8 @@ namespace Dortevel.Helpers
         }
 
         /// <summary>
-        /// async void: a thrown exception ends the run before _isBusy is reset, and the command
-        /// then stays blocked. The command parameter is ignored.
+        /// async void: _isBusy is reset even when the run throws. The command parameter is
+        /// ignored.
         /// </summary>
         public async void Execute(object parameter)
         {
@@ -83,10 +83,15 @@ namespace Dortevel.Helpers
             // the busy state changes.
             _isBusy = true;
 
-            _execute = ConvertAction(_executeTaskCommand);
-            await _execute(parameter);
-
-            _isBusy = false;
+            try
+            {
+                _execute = ConvertAction(_executeTaskCommand);
+                await _execute(parameter);
+            }
+            finally
+            {
+                _isBusy = false;
+            }
         }
 
 

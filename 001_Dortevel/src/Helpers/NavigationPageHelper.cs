@@ -77,7 +77,13 @@ namespace Dortevel.Helpers
 				{
 					Device.BeginInvokeOnMainThread(async () =>
 					{
-						await App.AppNavigation.PushModalAsync(page, isAnimated);
+						try
+						{
+							await App.AppNavigation.PushModalAsync(page, isAnimated);
+						}
+						catch (Exception ex)
+						{
+						}
 					});
 				}
 				catch (Exception ex)
@@ -129,7 +135,13 @@ namespace Dortevel.Helpers
 				{
 					Device.BeginInvokeOnMainThread(async () =>
 					{
-						await (nav as NavigationPage).PushAsync(page, isAnimated);
+						try
+						{
+							await (nav as NavigationPage).PushAsync(page, isAnimated);
+						}
+						catch (Exception ex)
+						{
+						}
 					});
 				}
 			}

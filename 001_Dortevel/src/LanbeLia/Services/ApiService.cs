@@ -234,11 +234,13 @@ namespace LanbeLia.Services
         }
 
         /// <summary>
-        /// Changes the password of the signed-in user, but unlike the other signed-in calls it does
-        /// not fetch a token first, so it uses whatever AuthToken already holds.
+        /// Changes the password of the signed-in user; like the other signed-in calls it
+        /// refreshes AuthToken first.
         /// </summary>
         public async Task<Response<RestorePasswordResponse, ErrorResponse>> UpdatePassword(string current, string newp, string confirm)
         {
+            AuthToken = await GetApiToken();
+
             string json = new JObject(
                 new JProperty("current", current),
                 new JProperty("new", newp),

@@ -339,7 +339,7 @@ namespace LanbeLia.Services
                     client.Timeout = TimeSpan.FromSeconds(30);
                     ini = DateTime.Now;
                     var dataToSend = request?.Content;
-                    result = await client.SendAsync(request, HttpCompletionOption.ResponseHeadersRead);
+                    result = await client.SendAsync(request, HttpCompletionOption.ResponseContentRead);
                 }
             }
             catch (HttpRequestException ex)
@@ -455,7 +455,7 @@ namespace LanbeLia.Services
 
             
             var url = string.Format(ApiEndPoint + (options.ContainsKey("url") ? options["url"].ToString() : string.Empty));
-            if("/RegistroDispositivo" == options["url"].ToString())
+            if(options.ContainsKey("url") && "/RegistroDispositivo" == options["url"].ToString())
             {
                 url = string.Format("https://app-api-staging.example/app" + (options.ContainsKey("url") ? options["url"].ToString() : string.Empty));
             }
@@ -470,6 +470,7 @@ namespace LanbeLia.Services
                 url = string.Format("http://app-api-staging.example/api" + (options.ContainsKey("url") ? options["url"].ToString() : string.Empty));
             }
 
+            IsNpsTablet = false;
             if (options.ContainsKey("NPS"))
             {
                 url = string.Format("https://nps-api.example/api" + (options.ContainsKey("url") ? options["url"].ToString() : string.Empty));
@@ -479,7 +480,7 @@ namespace LanbeLia.Services
                 }
             }
 
-            if ("/api/updateContrasena" == options["url"].ToString())
+            if (options.ContainsKey("url") && "/api/updateContrasena" == options["url"].ToString())
             {
                 url = string.Format("https://app-api-staging.example/app" + (options.ContainsKey("url") ? options["url"].ToString() : string.Empty));
             }

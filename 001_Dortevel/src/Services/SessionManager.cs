@@ -387,7 +387,7 @@ namespace Dortevel.Services
             BaseUrl = "https://app-api.sample-brand.example/api";
             AuthToken = await GetCacheToken();
 
-            var options = FormOptions(null, string.Format("/api/RestablecerContrasena?correo={0}", email));
+            var options = FormOptions(null, string.Format("/api/RestablecerContrasena?correo={0}", Uri.EscapeDataString(email ?? string.Empty)));
             options.Add("useNewApi", "true");
             var response = await InsertWithResponse<bool>(null, options);
             if (response.Item1)
@@ -406,7 +406,7 @@ namespace Dortevel.Services
             BaseUrl = "https://app-api.sample-brand.example/api";
             AuthToken = await GetCacheToken();
 
-            var options = FormOptions(null, string.Format("/api/RestablecerContrasena/v2?correo={0}", email));
+            var options = FormOptions(null, string.Format("/api/RestablecerContrasena/v2?correo={0}", Uri.EscapeDataString(email ?? string.Empty)));
             options.Add("useNewApi", "true");
             var response = await InsertWithResponse400<ResponseResetPassword>(null, options);
             // The returned flag is replaced by the server's CorreoEnviado, so true here means the
@@ -844,7 +844,7 @@ namespace Dortevel.Services
                 BaseUrl = "https://app-api.sample-brand.example/api";
                 AuthToken = await GetCacheToken();
 
-                var options = FormOptions(null, string.Format("/api/juegos/{0}/leaderboard?usuario={1}", gameid, email));
+                var options = FormOptions(null, string.Format("/api/juegos/{0}/leaderboard?usuario={1}", gameid, Uri.EscapeDataString(email ?? string.Empty)));
                 options.Add("useNewApi", "true");
                 var response = await GetWithResponse<GameLeaderBoardReponse>(string.Empty, options);
 

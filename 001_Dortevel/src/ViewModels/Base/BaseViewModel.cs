@@ -30,6 +30,8 @@ namespace Dortevel.ViewModels.Base
 
         Page _loadingBox;
 
+        Task _hudTask;
+
         protected BaseViewModel()
         {
             GoBackCommand = new Command(async () =>
@@ -78,7 +80,7 @@ namespace Dortevel.ViewModels.Base
             set
             {
                 _Title = value;
-                OnPropertyChanged(Title);
+                OnPropertyChanged();
             }
         }
 
@@ -94,7 +96,7 @@ namespace Dortevel.ViewModels.Base
             set
             {
                 _pageName = value;
-                OnPropertyChanged(PageName);
+                OnPropertyChanged();
             }
         }
 
@@ -135,7 +137,7 @@ namespace Dortevel.ViewModels.Base
             set
             {
                 _SubTitle = value;
-                OnPropertyChanged(Subtitle);
+                OnPropertyChanged();
             }
         }
 
@@ -194,7 +196,7 @@ namespace Dortevel.ViewModels.Base
 
                 if (!Shell.Current.Navigation.ModalStack.Contains(_loadingBox))
                 {
-                    await Device.InvokeOnMainThreadAsync(async () =>
+                    _hudTask = Device.InvokeOnMainThreadAsync(async () =>
                     {
                         try
                         {
@@ -205,6 +207,7 @@ namespace Dortevel.ViewModels.Base
 
                         }
                     });
+                    await _hudTask;
                 }
             }
             catch (Exception)
@@ -220,6 +223,8 @@ namespace Dortevel.ViewModels.Base
             {
                 if (_loadingBox == null)
                     return;
+                if (_hudTask != null)
+                    await _hudTask;
                 if (Shell.Current.Navigation.ModalStack.Contains(_loadingBox))
                 {
                     await Device.InvokeOnMainThreadAsync(async () =>

@@ -254,7 +254,7 @@ namespace Dortevel.ViewModels.Games
                         Game2ShowRanking = game.Id != 1;
                     }
 
-                    HasGame2 = true;
+                    HasGame2 = response.Games?.Juegos?.Count > 1;
                 }
                 else
                 {
@@ -266,7 +266,8 @@ namespace Dortevel.ViewModels.Games
             }
             catch (Exception ex)
             {
-
+                TextMessage = "No se pudo cargar los juegos por el momento. Por favor inténtelo de nuevo.";
+                ShowLoadAgain = true;
             }
             // Runs after success, failure and any caught exception alike, so the loading indicator
             // is always cleared.

@@ -89,7 +89,7 @@ namespace Dortevel.ViewModels.Login
         }
         async void ExecuteSendCodeAndPasswordCommand(object obj)
         {
-            // Any exception thrown here ends the command without showing an alert.
+            // Any exception thrown here ends the command with the generic error alert.
             try
             {
                 // ValidField shows its own alert when it fails, so a false result needs nothing
@@ -117,7 +117,7 @@ namespace Dortevel.ViewModels.Login
             }
             catch (Exception)
             {
-
+                await Application.Current.MainPage.DisplayAlert("Cambio de contraseña", "Error, por favor intento más tarde.", "Ok");
             }
         }
         async Task<bool> ValidField()

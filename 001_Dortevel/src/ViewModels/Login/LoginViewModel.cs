@@ -706,6 +706,8 @@ namespace Dortevel.ViewModels.Login
             }
             catch (Exception)
             {
+                OnLoginCompleted(LoginAsType.Firebase, false, string.IsNullOrWhiteSpace(firebaseLoginResponse?.ErrorMessage) ? "Error al inciciar sesión. Código 99" : firebaseLoginResponse.ErrorMessage);
+                IsBusy = false;
             }
             finally
             {

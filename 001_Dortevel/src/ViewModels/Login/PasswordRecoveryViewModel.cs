@@ -57,6 +57,7 @@ namespace Dortevel.ViewModels.Login
 
         async Task ExecutSendCommand()
         {
+            bool started = false;
             try
             {
                 string error = String.Empty;
@@ -76,6 +77,7 @@ namespace Dortevel.ViewModels.Login
                 // Both flags are set before the await so a second tap during the request sees
                 // IsDoingTask already true.
                 IsDoingTask = true;
+                started = true;
                 IsBusy = true;
 
                 var res = await SessionManager.Instance.GetResetPasswordV2(EmailAddress);
@@ -128,9 +130,10 @@ namespace Dortevel.ViewModels.Login
             }
             finally
             {
-                // This runs on every path, including the validation early return, so the command
-                // is never left blocked.
-                IsDoingTask = false;
+                // This clears the flag on every path of the call that started the request, so the
+                // command is never left blocked.
+                if (started)
+                    IsDoingTask = false;
             }
 
         }

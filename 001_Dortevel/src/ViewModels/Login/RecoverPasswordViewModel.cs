@@ -103,8 +103,8 @@ namespace Dortevel.ViewModels.Login
                     IsDoingTask = true;
                     IsBusy = true;
                     var response = await SessionManager.Instance.RecoverPassword(Email);
-                    // IsBusy is cleared here and not in finally, so if RecoverPassword throws it
-                    // stays true after the error alert; only IsDoingTask is reset on every path.
+                    // IsBusy is cleared here and not in finally, so the indicator hides before any
+                    // alert; the catch clears it when RecoverPassword throws.
                     IsBusy = false;
 
                     if (response.IsSuccess)
@@ -127,6 +127,7 @@ namespace Dortevel.ViewModels.Login
                 }
                 catch (Exception e)
                 {
+                    IsBusy = false;
                     await Application.Current.MainPage.DisplayAlert("Recuperar contraseña", "Error, por favor intentelo mas tarde.", "Ok");
                 }
                 finally

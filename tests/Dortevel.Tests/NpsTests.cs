@@ -34,6 +34,8 @@ namespace Dortevel.Tests
 
             Assert.Contains("Falta seleccionar una categoria", Tap("ENVIAR"));
             Do("answer Ok");
+            Tap("Producto");
+            Tap("Sabor");
             Tap("Servicio");
             Tap("Trato del personal");
             Assert.Contains("(NpsFinalPage)", Tap("ENVIAR"));

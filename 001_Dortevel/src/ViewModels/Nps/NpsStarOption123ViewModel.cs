@@ -152,9 +152,9 @@ namespace Dortevel.ViewModels.Nps
             try
             {
                 var options = new List<NpsOptionModel>();
-                // Collects selected options across all categories, though the checks above only
-                // guarantee the selected one has any.
-                Categories.ForEach(cat => cat.Options.FindAll(opt => opt.Selected)?.ForEach(o => options.Add(o)));
+                // Collects selected options of the selected category only, the one the checks
+                // above cover.
+                Categories.Where(c => c.Selected).ForEach(cat => cat.Options.FindAll(opt => opt.Selected)?.ForEach(o => options.Add(o)));
 
                 // Device code sent is 2 for a phone, 1 for a tablet and 0 for anything else.
                 var response = await SessionManager.Instance.NPS_UpdateScore(

@@ -494,6 +494,7 @@ namespace Dortevel.ViewModels.Offerts
                     // A new list instance is assigned so the reference check in the setter sees a
                     // change and raises the notification.
                     PostsList = list;
+                    NoData = false;
                 }
                 else
                 {
@@ -506,7 +507,10 @@ namespace Dortevel.ViewModels.Offerts
                 NoData = true;
             }
             if (displayRefresching)
+            {
                 IsBusy = false;
+                StopHud();
+            }
         }
 
         #endregion

@@ -180,6 +180,7 @@ namespace Dortevel.ViewModels.Poll
                         // Every accepted assignment flips the answer's own flag. SetProperty
                         // rejects the same instance, so reassigning the current answer does not
                         // flip it back.
+                        Pregunta?.RespuestasList?.ForEach(r => { if (r != SelectedRespuesta) r.IsSelected = false; });
                         SelectedRespuesta.IsSelected = !SelectedRespuesta.IsSelected;
                     }
 

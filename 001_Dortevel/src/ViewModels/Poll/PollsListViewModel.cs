@@ -64,54 +64,62 @@ namespace Dortevel.ViewModels.Poll
 
             _elapsedTimer = true;
 
-            var response = await SessionManager.Instance.GetPolls();
-            if (response.Item1)
+            try
             {
-                if (response.Item2?.Encuestas?.Count > 0)
+                var response = await SessionManager.Instance.GetPolls();
+                if (response.Item1)
                 {
-                    // Takes a snapshot so the bound collection is not changed while it is
-                    // enumerated. The index from List is used on this copy, which only works
-                    // because the copy has the same order.
-                    var lstPolls = List?.ToList();
-
-                    foreach (var enc in response.Item2?.Encuestas)
+                    if (response.Item2?.Encuestas?.Count > 0)
                     {
-                        // If no poll has a matching Id, FirstOrDefault gives null and
-                        // IndexOf(null) returns -1, so the poll is added as new. If several polls
-                        // share an Id, only the first one is updated.
-                        var index = List?.IndexOf(List?.FirstOrDefault(en => en.Id == enc.Id));
+                        // Takes a snapshot so the bound collection is not changed while it is
+                        // enumerated. The index from List is used on this copy, which only works
+                        // because the copy has the same order.
+                        var lstPolls = List?.ToList();
 
-                        if (index >= 0)
+                        foreach (var enc in response.Item2?.Encuestas)
                         {
-                            // Copies the fields over in place so the existing object keeps its
-                            // identity. Any field not listed here keeps its old value.
-                            lstPolls[index.Value].Imagen = enc.Imagen;
-                            lstPolls[index.Value].Nombre = enc.Nombre;
-                            lstPolls[index.Value].Orden = enc.Orden;
-                            lstPolls[index.Value].PreguntasList = enc.PreguntasList;
-                            lstPolls[index.Value].TotalPreguntas = enc.TotalPreguntas;
-                            lstPolls[index.Value].Activo = enc.Activo;
+                            // If no poll has a matching Id, FirstOrDefault gives null and
+                            // IndexOf(null) returns -1, so the poll is added as new. If several polls
+                            // share an Id, only the first one is updated.
+                            var index = List?.IndexOf(List?.FirstOrDefault(en => en.Id == enc.Id));
+
+                            if (index >= 0)
+                            {
+                                // Copies the fields over in place so the existing object keeps its
+                                // identity. Any field not listed here keeps its old value.
+                                lstPolls[index.Value].Imagen = enc.Imagen;
+                                lstPolls[index.Value].Nombre = enc.Nombre;
+                                lstPolls[index.Value].Orden = enc.Orden;
+                                lstPolls[index.Value].PreguntasList = enc.PreguntasList;
+                                lstPolls[index.Value].TotalPreguntas = enc.TotalPreguntas;
+                                lstPolls[index.Value].Activo = enc.Activo;
+                            }
+                            else
+                                lstPolls?.Add(enc);
                         }
-                        else
-                            lstPolls?.Add(enc);
+
+                        // Re-sorts by Orden after the merge, so a changed Orden or an appended poll
+                        // moves to its place. The new collection replaces the old one instead of
+                        // raising per-item change events.
+                        List = new ObservableCollection<Model.Poll>(lstPolls?.OrderBy(en => en.Orden));
                     }
-
-                    // Re-sorts by Orden after the merge, so a changed Orden or an appended poll
-                    // moves to its place. The new collection replaces the old one instead of
-                    // raising per-item change events.
-                    List = new ObservableCollection<Model.Poll>(lstPolls?.OrderBy(en => en.Orden));
                 }
+
+
+                // These are raised even when the fetch fails or comes back empty. In that case they
+                // only repeat the current state.
+                OnPropertyChanged(nameof(List));
+                OnPropertyChanged(nameof(IsEmptyList));
+
             }
-
-
-            // These are raised even when the fetch fails or comes back empty. In that case they
-            // only repeat the current state.
-            OnPropertyChanged(nameof(List));
-            OnPropertyChanged(nameof(IsEmptyList));
-
-            // Cleared only on this path. If GetPolls throws, the async void handler never reaches
-            // this line and every later tick returns early.
-            _elapsedTimer = false;
+            catch (Exception)
+            {
+            }
+            finally
+            {
+                // Cleared on every path, so a failed fetch does not block later ticks.
+                _elapsedTimer = false;
+            }
         }
 
         public override void OnAppearing()

@@ -294,6 +294,7 @@ namespace Dortevel.ViewModels.Products
                     // The array is copied into a new list, so the Products setter sees a new
                     // reference and raises its change.
                     this.Products = new List<Product>(data.Item2.productos);
+                    NoData = false;
                 }
                 else
                 {
@@ -360,6 +361,8 @@ namespace Dortevel.ViewModels.Products
             }
             catch (Exception )
             {
+                this.IsBusy = false;
+                await Application.Current.MainPage.DisplayAlert("Error", "No se pudo guardar la calificación", "Ok");
             }
         }
 

@@ -531,6 +531,7 @@ namespace Dortevel.ViewModels.Profile
                                         // If this assignment changes Date, it also sets
                                         // dateSelected.
                                         this.Date = auxDate;
+                                        dateSelected = false;
                                         // These are raised explicitly. SetProperty does not notify
                                         // for an unchanged Date, and DatePlace has no setter of
                                         // its own.

@@ -87,13 +87,13 @@ namespace Dortevel.ViewModels
         /// </summary>
         public double HeightImage => WidthImage * (_imageH / _imageW);
 
-        public string Name => Promotions[Position]?.ProductName;
+        public string Name => Promotions.ElementAtOrDefault(Position)?.ProductName;
 
-        public string Promotion => Promotions[Position]?.Promo;
+        public string Promotion => Promotions.ElementAtOrDefault(Position)?.Promo;
 
-        public string PromotionText => Promotions[Position]?.PromoTexto;
+        public string PromotionText => Promotions.ElementAtOrDefault(Position)?.PromoTexto;
 
-        public string Message => Promotions[Position]?.Message;
+        public string Message => Promotions.ElementAtOrDefault(Position)?.Message;
 
         public bool IsGuest =>
            AppMobileSettings.IsGuestUser;
@@ -280,6 +280,7 @@ namespace Dortevel.ViewModels
                 Promotions.LastOrDefault().ItemPadding = new Thickness(0, 1, 13.17, 1);
             }
             catch (Exception ex) {
+                AppMobileSettings.SetSecureProperty(ReloadData, true);
             }
             _loadingData = false;
         }

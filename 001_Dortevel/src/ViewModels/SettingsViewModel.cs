@@ -211,6 +211,7 @@ namespace Dortevel.ViewModels
             }
             catch (Exception)
             {
+                IsBusy = false;
             }
 
             // Reached when the result is not successful or when the request throws.

@@ -378,6 +378,13 @@ namespace Dortevel.Views.Base
                         return;
                     }
 
+                    // Only the first result of each opened scanner is handled.
+                    if (!scanOpen)
+                    {
+                        return;
+                    }
+                    scanOpen = false;
+
 
 
                     // Relative values, other schemes and null text all fail this test.

@@ -48,7 +48,7 @@ namespace Dortevel.Views.Notifications {
             {
                 imageTranslation = 0;
             }
-            else if (img.TranslationY > img.Height)
+            else if (imageTranslation > img.Height)
             {
                 imageTranslation = img.Height;
             }

@@ -62,6 +62,10 @@ namespace Dortevel
         webViewAndroid.Source = url;
         webViewAndroid.Url = url;
       }
+      else if (Device.RuntimePlatform == "iOS")
+      {
+        Browser.Source = url;
+      }
     }
 
     private void NavigatedHandler(object sender, WebNavigatedEventArgs e)

@@ -433,7 +433,11 @@ namespace Dortevel.Droid
                 {
                     return resources.GetString(key, arguments?.Where(it => it != null).Select(it => new Java.Lang.String(it)).Cast<Java.Lang.Object>().ToArray() ?? new Java.Lang.Object[0]);
                 }
-                catch (Java.Util.UnknownFormatConversionException)
+                catch (Java.Util.IllegalFormatException)
+                {
+                    return null;
+                }
+                catch (Android.Content.Res.Resources.NotFoundException)
                 {
                     return null;
                 }

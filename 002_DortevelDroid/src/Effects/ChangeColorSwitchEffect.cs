@@ -43,7 +43,7 @@ namespace Dortevel.Droid.Effects
                     ((SwitchCompat)Control).TrackDrawable.SetColorFilter(_falseColor.ToAndroid(), PorterDuff.Mode.Multiply);
                 }
 
-                ((SwitchCompat)Control).ThumbDrawable.SetColorFilter(_thumbFalseColor.ToAndroid(), PorterDuff.Mode.Multiply);
+                ((SwitchCompat)Control).ThumbDrawable.SetColorFilter((((SwitchCompat)Control).Checked ? _thumbTrueColor : _thumbFalseColor).ToAndroid(), PorterDuff.Mode.Multiply);
             }
         }
 
@@ -65,11 +65,13 @@ namespace Dortevel.Droid.Effects
             if (checkedChangeEventArgs.IsChecked)
             {
                 ((SwitchCompat)Control).TrackDrawable.SetColorFilter(_trueColor.ToAndroid(), PorterDuff.Mode.Multiply);
+                ((SwitchCompat)Control).ThumbDrawable.SetColorFilter(_thumbTrueColor.ToAndroid(), PorterDuff.Mode.Multiply);
                 ((SwitchCompat)Control).Checked = true;
             }
             else
             {
                 ((SwitchCompat)Control).TrackDrawable.SetColorFilter(_falseColor.ToAndroid(), PorterDuff.Mode.Multiply);
+                ((SwitchCompat)Control).ThumbDrawable.SetColorFilter(_thumbFalseColor.ToAndroid(), PorterDuff.Mode.Multiply);
                 ((SwitchCompat)Control).Checked = false;
             }
         }

@@ -134,12 +134,12 @@ namespace LanbeLia.Droid.Services
                     var request = profileUpdates.Build();
 
                     // Awaiting the result of a null-conditional chain throws when there is no
-                    // current user; the catch below swallows that, so the call then quietly does
-                    // nothing.
+                    // current user; the catch below turns that into a false result.
                     await FirebaseAuth.Instance?.CurrentUser?.UpdateProfileAsync(request);
+                    OnCompleted?.Invoke(true);
                 }
             }
-            catch (Exception) { }
+            catch (Exception) { OnCompleted?.Invoke(false); }
         }
 
         public void LoginWithEmailAndPassword(string email, string password, Action<FirebaseLoginResponse> OnCompleted)

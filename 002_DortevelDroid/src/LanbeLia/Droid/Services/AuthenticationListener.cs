@@ -26,8 +26,8 @@ namespace LanbeLia.Droid.Services
 
         public void OnComplete(Task task)
         {
-            // For EmailLink the task result is ignored, and an empty response is always returned.
-            if (_type != AuthenticationTypes.EmailLink)
+            // For EmailLink an empty response is returned only when the task succeeded and no user is signed in.
+            if (_type != AuthenticationTypes.EmailLink || !task.IsSuccessful || FirebaseAuth.Instance.CurrentUser != null)
             {
                 if (task.IsSuccessful)
                 {

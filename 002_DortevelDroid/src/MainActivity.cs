@@ -99,9 +99,8 @@ namespace Dortevel.Droid
             if (Theme.ResolveAttribute(Resource.Attribute.actionBarSize, realMetrics, true))
             {
                 navBarSize = Android.Util.TypedValue.ComplexToDimensionPixelSize(realMetrics.Data, metrics);
-                // Density is cast to int before the division, so the pixel size is divided by a
-                // whole number.
-                App.NavBarHeight = navBarSize / (int)(metrics.Density);
+                // The pixel size is divided by the full density, and the result is truncated.
+                App.NavBarHeight = (int)(navBarSize / metrics.Density);
             }
 
             //Ensure Effects assembly is linked

@@ -39,9 +39,10 @@ namespace Dortevel.Droid.Renderers
             Control.KeyListener = null;
 			Control.FocusChange += OnPickerFocusChange;
             Control.Enabled = Element.IsEnabled;
-			// FontFamily must contain '#'; the part before it is the asset path, e.g.
+			// When FontFamily contains '#', the part before it is the asset path, e.g.
 			// "Fonts/A.ttf#A" loads "Fonts/A.ttf".
-			Control.SetTypeface(Typeface.CreateFromAsset(Context.Assets, Element.FontFamily.Substring(0, Element.FontFamily.IndexOf("#"))), TypefaceStyle.Normal);
+			if (Element.FontFamily != null && Element.FontFamily.IndexOf("#") >= 0)
+				Control.SetTypeface(Typeface.CreateFromAsset(Context.Assets, Element.FontFamily.Substring(0, Element.FontFamily.IndexOf("#"))), TypefaceStyle.Normal);
             Element.ControlMustOpened += Element_ControlMustOpened;
             // The placeholder overwrites the formatted date set above, so the field starts out
             // showing it.

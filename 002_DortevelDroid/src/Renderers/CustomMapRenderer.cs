@@ -139,6 +139,10 @@ namespace Dortevel.Droid.Renderers
                 {
                     view = inflater.Inflate(Resource.Layout.MarkerInfoView, null);
                 }
+                else
+                {
+                    return null;
+                }
                 view.SetBackgroundColor(Android.Graphics.Color.Transparent);
 
                 var infoTitle = view.FindViewById<TextView>(Resource.Id.txtTitle);

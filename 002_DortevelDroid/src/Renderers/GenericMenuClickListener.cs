@@ -29,13 +29,16 @@ namespace Dortevel.Droid.Renderers
                 PropertyInfo commandInfo = item.GetType().GetProperty("Command",
                                       BindingFlags.Public | BindingFlags.Instance);
 
-                Command command = (Command)commandInfo?.GetValue(item);
+                System.Windows.Input.ICommand command = commandInfo?.GetValue(item) as System.Windows.Input.ICommand;
                 MethodInfo method = item.GetType().GetMethod("OnClicked",
                     BindingFlags.NonPublic |
                     BindingFlags.Instance);
 
                 if (command != null)
-                    command.Execute(item);
+                {
+                    if (command.CanExecute(item.CommandParameter))
+                        command.Execute(item.CommandParameter);
+                }
                 else if (method != null)
                     method.Invoke(item, null);
             }

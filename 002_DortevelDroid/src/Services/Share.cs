@@ -111,9 +111,9 @@ namespace Dortevel.Droid.Services
                         var bitmap = await AndroidImageHelper.GetBitmapFromImageSourceAsync(imageSrc, _context);
                         if (bitmap != null)
                         {
-                            // The copy is written to public external storage under the source path
+                            // The copy is written to public external storage under the source file name
                             // with ".png" appended.
-                            var path = Android.OS.Environment.GetExternalStoragePublicDirectory(filepath + "." + extension);
+                            var path = Android.OS.Environment.GetExternalStoragePublicDirectory(System.IO.Path.GetFileName(filepath) + "." + extension);
                             using (var fileStream = new FileStream(path.AbsolutePath, FileMode.Create))
                                 bitmap.Compress(bitmapCompressType, 100, fileStream);
                             if (path != null && !string.IsNullOrEmpty(path.AbsolutePath))

@@ -91,7 +91,13 @@ namespace Dortevel.Droid.Services
             // The message/rfc822 type limits the matching handlers to apps that accept mail
             // messages.
             email.SetType("message/rfc822");
-            Android.App.Application.Context.StartActivity(email);
+            try
+            {
+                Android.App.Application.Context.StartActivity(email);
+            }
+            catch (ActivityNotFoundException)
+            {
+            }
         }
 
         /// <summary>

@@ -1,4 +1,4 @@
-// Stands in for the app's backends, which can't be had here (PLAN.md, "The server stand-in"):
+// Stands in for the app's backends, which can't be had here:
 // the LanbeLia API (app-api.example, app-api-staging.example), the membership API
 // (memberships-api.example), the satisfaction-score API (nps-api.example), the older sample-brand
 // API (app-api.sample-brand.example) and the payment provider's card tokenizer

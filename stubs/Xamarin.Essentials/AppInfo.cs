@@ -1,5 +1,5 @@
 // Stands in for the device APIs of the Xamarin.Essentials package, whose netstandard build throws
-// NotImplementedInReferenceAssemblyException (PLAN.md). The installed app's identity; version
+// NotImplementedInReferenceAssemblyException. The installed app's identity; version
 // from env DORTEVEL_APP_VERSION / DORTEVEL_APP_BUILD, else 1.0 / 1.
 using System;
 

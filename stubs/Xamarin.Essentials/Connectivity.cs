@@ -1,5 +1,5 @@
 // Stands in for the device APIs of the Xamarin.Essentials package, whose netstandard build throws
-// NotImplementedInReferenceAssemblyException (PLAN.md). The device is always online.
+// NotImplementedInReferenceAssemblyException. The device is always online.
 using System;
 
 namespace Xamarin.Essentials

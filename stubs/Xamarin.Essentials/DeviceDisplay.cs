@@ -1,5 +1,5 @@
 // Stands in for the device APIs of the Xamarin.Essentials package, whose netstandard build throws
-// NotImplementedInReferenceAssemblyException (PLAN.md). A fixed 1080x1920 display at density 3.
+// NotImplementedInReferenceAssemblyException. A fixed 1080x1920 display at density 3.
 namespace Xamarin.Essentials
 {
     public readonly struct DisplayInfo

@@ -1,5 +1,5 @@
 // Stands in for the device APIs of the Xamarin.Essentials package, whose netstandard build throws
-// NotImplementedInReferenceAssemblyException (PLAN.md). This file: where the "device" keeps its data
+// NotImplementedInReferenceAssemblyException. This file: where the "device" keeps its data
 // and where it reports what a phone would show outside the app (composed mails).
 using System;
 using System.Collections.Generic;

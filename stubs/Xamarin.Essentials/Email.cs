@@ -1,5 +1,5 @@
 // Stands in for the device APIs of the Xamarin.Essentials package, whose netstandard build throws
-// NotImplementedInReferenceAssemblyException (PLAN.md). The phone's mail app is not here: the
+// NotImplementedInReferenceAssemblyException. The phone's mail app is not here: the
 // composed mail is reported through DeviceStore.Log.
 using System.Threading.Tasks;
 

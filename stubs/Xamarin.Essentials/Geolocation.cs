@@ -1,5 +1,5 @@
 // Stands in for the device APIs of the Xamarin.Essentials package, whose netstandard build throws
-// NotImplementedInReferenceAssemblyException (PLAN.md). The device stands still: its position is
+// NotImplementedInReferenceAssemblyException. The device stands still: its position is
 // env DORTEVEL_LOCATION ("lat,lon", invariant culture), else a fixed default.
 using System;
 using System.Globalization;

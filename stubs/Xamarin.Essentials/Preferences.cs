@@ -1,5 +1,5 @@
 // Stands in for the device APIs of the Xamarin.Essentials package, whose netstandard build throws
-// NotImplementedInReferenceAssemblyException (PLAN.md). Preferences are kept in
+// NotImplementedInReferenceAssemblyException. Preferences are kept in
 // preferences.json in DeviceStore.Folder.
 using System.Globalization;
 

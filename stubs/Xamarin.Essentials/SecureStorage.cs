@@ -1,5 +1,5 @@
 // Stands in for the device APIs of the Xamarin.Essentials package, whose netstandard build throws
-// NotImplementedInReferenceAssemblyException (PLAN.md). Values are kept in securestorage.json in
+// NotImplementedInReferenceAssemblyException. Values are kept in securestorage.json in
 // DeviceStore.Folder (plain: this is a test device, not a keystore).
 using System.Collections.Generic;
 using System.Threading.Tasks;

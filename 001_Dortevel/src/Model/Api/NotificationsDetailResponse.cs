@@ -7,7 +7,7 @@ namespace Dortevel.Model.Api
     /// as Dortevel.Model.NotificationsDetailResponse, which the older Dortevel client reads for a
     /// single notification. Imagen is the picture App shows in a popup; TipoNps ("AP2" = app
     /// rating), DiasRespuesta (days between prompts), RequiereRespuesta and Id are the rating
-    /// fields App.3 reads. Titulo, Mensaje, Fecha and DescripcionLarga (the long text that only some
+    /// fields App.VerifyNpsCheck reads. Titulo, Mensaje, Fecha and DescripcionLarga (the long text that only some
     /// notifications have) are what the notifications list and detail pages show.
     /// </summary>
     public class NotificationsDetailResponse

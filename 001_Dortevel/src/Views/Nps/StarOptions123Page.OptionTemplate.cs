@@ -7,9 +7,9 @@ namespace Dortevel.Views.Nps
 {
     public partial class StarOptions123Page : ContentPage
     {
-    private sealed partial class gg
+    private sealed partial class ItemTemplates
     {
-    		internal sealed partial class gh
+    		internal sealed partial class OptionTemplate
     		{
     			internal StarOptions123Page root;
 

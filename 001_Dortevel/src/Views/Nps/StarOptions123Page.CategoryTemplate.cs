@@ -53,7 +53,7 @@ namespace Dortevel.Views.Nps
                     Style = (Style)GetResource("AllOptionsItemsNpsStacklayout")
                 };
                 optionsLayout.SetBinding(BindableLayout.ItemsSourceProperty, "Options");
-                BindableLayout.SetItemTemplate(optionsLayout, new DataTemplate(new gg.gh { root = this }.LoadDataTemplate));
+                BindableLayout.SetItemTemplate(optionsLayout, new DataTemplate(new ItemTemplates.OptionTemplate { root = this }.LoadDataTemplate));
 
                 var frameContent = new StackLayout
                 {

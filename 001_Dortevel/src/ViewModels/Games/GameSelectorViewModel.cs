@@ -253,8 +253,6 @@ namespace Dortevel.ViewModels.Games
                         Game2Color = Xamarin.Forms.Color.Transparent.ToHex();
                         Game2ShowRanking = game.Id != 1;
                     }
-
-                    HasGame2 = response.Games?.Juegos?.Count > 1;
                 }
                 else
                 {

@@ -1,4 +1,6 @@
 using Dortevel.Helpers;
+using Dortevel.Interfaces;
+using Xamarin.Forms;
 using Xunit;
 using OldClient = Dortevel.Services.SessionManager;
 using Client = LanbeLia.Services.SessionManager;
@@ -15,13 +17,35 @@ namespace Dortevel.Tests
         public void OldClientRenewsARefusedServiceTokenAndSendsTheRequestAgain()
         {
             Start();
+            var analytics = new AnalyticsLog();
+            DependencyService.RegisterSingleton<IFirebaseService>(analytics);
             Phone.Loop.Invoke(() => AppSettings.SetProperty("AppToken", "stale-token"));
 
             var (success, reply, _) = Run(() => OldClient.Instance.GetResetPasswordV2("demo@dortevel.example"));
 
             Assert.True(success);
             Assert.NotNull(reply);
-            Assert.NotEqual("stale-token", Phone.Loop.Invoke(() => AppSettings.GetProperty("AppToken")));
+            var token = Phone.Loop.Invoke(() => AppSettings.GetProperty("AppToken"));
+            Assert.NotEqual("stale-token", token);
+            // The renewal's reply carries the new token; no analytics event may hold it.
+            Assert.Contains(analytics.Events, e => e.StartsWith("Api-Response:"));
+            Assert.DoesNotContain(analytics.Events, e => e.Contains(token));
+        }
+
+        /// <summary>The remote analytics log, recording what the app sends it.</summary>
+        sealed class AnalyticsLog : IFirebaseService
+        {
+            public readonly List<string> Events = new List<string>();
+
+            public void LogEvent(string eventName) { lock (Events) Events.Add(eventName); }
+            public void SetUserId(string userId) { }
+            public void SetLogData(string name, string value) { }
+            public void ClearLogData() { }
+            public void ReportHandledException(Exception ex) { }
+            public void SetCurrentScreen(string screenName) { }
+            public void Crash() { }
+            public void Logout() { }
+            public bool IsFirebaseLogIn() => false;
         }
 
         [Fact]

@@ -221,8 +221,8 @@ namespace Dortevel.Services
                 {
                     this.SetRequestLogs(request);
                    
-                    // The whole reply body is buffered before this returns, so logging and callers
-                    // can read the content afterwards.
+                    // The whole reply body is buffered before this returns, so callers can read the
+                    // content afterwards.
                     response = await client.SendAsync(request, HttpCompletionOption.ResponseContentRead);
 
                     this.SetResponseLogs(response);
@@ -302,10 +302,10 @@ namespace Dortevel.Services
         }
 
         /// <summary>
-        /// This is not awaited either. The buffered response body is read for the log, and callers
-        /// read it again afterwards.
+        /// The response log holds the status line and headers. The body is left out, because
+        /// replies carry tokens and personal data.
         /// </summary>
-        private async void SetResponseLogs(HttpResponseMessage response)
+        private void SetResponseLogs(HttpResponseMessage response)
         {
             var data = "";
 
@@ -316,13 +316,10 @@ namespace Dortevel.Services
             else
             {
                 var all = response.ToString();
-                var br = Environment.NewLine;
-                var json = await response.Content?.ReadAsStringAsync();
 
-                data = "Api-Response: " + all + br + "Json: " + json;
+                data = "Api-Response: " + all;
             }
 
-            // Response logs are not masked, so a token returned in a body is logged as is.
             FirebaseService.LogEvent(data);
         }
 

@@ -27,7 +27,7 @@ namespace Dortevel.ViewModels.Poll
 
             _timer = new Timer(3000);
             _timer.Elapsed += Timer_Elapsed;
-
+            _timer.Start();
 
             LoadDataAsync();
         }

@@ -307,18 +307,7 @@ namespace Dortevel.Services
         /// </summary>
         private void SetResponseLogs(HttpResponseMessage response)
         {
-            var data = "";
-
-            if (response?.Content == null)
-            {
-                data = "Api-Response: " + response.ToString();
-            }
-            else
-            {
-                var all = response.ToString();
-
-                data = "Api-Response: " + all;
-            }
+            var data = "Api-Response: " + response.ToString();
 
             FirebaseService.LogEvent(data);
         }
